@@ -142,8 +142,9 @@ namespace RalreRo_IO_2122
                             {
                                 ed.WriteMessage("\nUnable to read drawing file. ");
                                 work_logger.Write_C_Error("Unable to read drawing file.");
-                                // A single unreadable drawing ends the whole command, and the
-                                // writer is not closed on this path.
+                                // A single unreadable drawing ends the whole command; the
+                                // writer is closed first so the output is flushed and released.
+                                writer.Close();
                                 return;
                             }
                             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -222,6 +223,155 @@ namespace RalreRo_IO_2122
                 writer.Close();
             }
 
+        }
+
+        /// <summary>
+        /// Writes every block reference of the listed drawings (handle, name, layout, position and
+        /// attributes) to the block data file that the program reads.
+        /// </summary>
+        [CommandMethod("Ralrero_EB")]
+        public void Ralrero_EB()
+        {
+            /* RALRERO START */
+            Setup_Ralrero();
+            List<String> ListOfFiles = new List<string>();
+            Readfilelist(ListOfFiles);
+            // Opens in append mode, as the other output files.
+            StreamWriter writer = new StreamWriter(RALRERO_TEMP_DIR + FILE_WORK_BLOCK_DATA, true);
+            foreach (String file in ListOfFiles)
+            {
+                work_logger.Write_File_Open(file);
+                using (Database db = new Database(false, true))
+                {
+                    try
+                    {
+                        db.ReadDwgFile(file, System.IO.FileShare.ReadWrite, false, "");
+                    }
+                    catch (System.Exception)
+                    {
+                        work_logger.Write_Error("Unable to read drawing file.");
+                        writer.Close();
+                        return;
+                    }
+                    writer.WriteLine("[FILE]");
+                    writer.WriteLine("{");
+                    writer.WriteLine(file);
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        DBDictionary layoutsDictionary = tr.GetObject(db.LayoutDictionaryId
+                                                        , OpenMode.ForRead
+                                                        , false
+                                                         ) as DBDictionary;
+                        foreach (DBDictionaryEntry item in layoutsDictionary)
+                        {
+                            Layout layout = tr.GetObject(item.Value, OpenMode.ForRead) as Layout;
+                            BlockTableRecord psblock = (BlockTableRecord)tr.GetObject(layout.BlockTableRecordId, OpenMode.ForRead);
+                            foreach (ObjectId id in psblock)
+                            {
+                                BlockReference br = tr.GetObject(id, OpenMode.ForRead) as BlockReference;
+                                if (br != null)
+                                {
+                                    writer.WriteLine("[BLOCK]");
+                                    writer.WriteLine("{");
+                                    // Decimal handle: Ralrero_WB matches on Handle.Value.ToString().
+                                    writer.WriteLine(br.Handle.Value.ToString());
+                                    writer.WriteLine(br.Name);
+                                    writer.WriteLine(LayoutName(br, tr));
+                                    writer.WriteLine("[POSITION]");
+                                    writer.WriteLine("{");
+                                    writer.WriteLine(br.Position.X.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                    writer.WriteLine(br.Position.Y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                    writer.WriteLine(br.Position.Z.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                                    writer.WriteLine("}");
+                                    writer.WriteLine("[ATTRIBUTES]");
+                                    writer.WriteLine("{");
+                                    foreach (ObjectId attId in br.AttributeCollection)
+                                    {
+                                        AttributeReference attRef = (AttributeReference)tr.GetObject(attId, OpenMode.ForRead);
+                                        writer.WriteLine(attRef.Tag);
+                                        writer.WriteLine(attRef.TextString);
+                                    }
+                                    writer.WriteLine("}");
+                                    writer.WriteLine("}");
+                                }
+                            }
+                        }
+                    }
+                    writer.WriteLine("}");
+                }
+                work_logger.Write_File_Close("True");
+            }
+            writer.Close();
+            /* RALRERO END */
+        }
+
+        /// <summary>
+        /// Writes the layer names of the listed drawings, with the chosen properties, to the layer
+        /// data file; options come from the layer options file.
+        /// </summary>
+        [CommandMethod("Ralrero_LayerData")]
+        public void Ralrero_LayerData()
+        {
+            String seperator = LAYERDATA_SETTINGS.SEPERATOR_TYPE_TAB;
+
+            /* RALRERO START */
+            if (Setup_Ralrero())
+            {
+                Layer_Options_Dic = ReadOptions(RALRERO_TEMP_DIR + FILE_WORK_LAYERDATA_OPTIONS);
+            }
+            if (Layer_Options_Dic != null && Layer_Options_Dic.Count > 0)
+            {
+                // A missing separator key keeps the tab.
+                String seperator_name;
+                if (Layer_Options_Dic.TryGetValue(LAYERDATA_SETTINGS.SEPERATOR, out seperator_name)
+                    && seperator_name == LAYERDATA_SETTINGS.SEPARATOR_NAMING_COMMA)
+                {
+                    seperator = LAYERDATA_SETTINGS.SEPERATOR_TYPE_COMMA;
+                }
+                List<String> ListOfFiles = new List<string>();
+                Readfilelist(ListOfFiles);
+                StreamWriter writer = new StreamWriter(RALRERO_TEMP_DIR + FILE_WORK_LAYERDATA, true);
+                foreach (String file in ListOfFiles)
+                {
+                    work_logger.Write_File_Open(file);
+                    using (Database db = new Database(false, true))
+                    {
+                        try
+                        {
+                            db.ReadDwgFile(file, System.IO.FileShare.ReadWrite, false, "");
+                        }
+                        catch (System.Exception)
+                        {
+                            work_logger.Write_Error("Unable to read drawing file.");
+                            writer.Close();
+                            return;
+                        }
+                        writer.WriteLine(";File: " + file);
+                        using (Transaction tr = db.TransactionManager.StartTransaction())
+                        {
+                            LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
+                            foreach (ObjectId layerId in lt)
+                            {
+                                LayerTableRecord layer = (LayerTableRecord)tr.GetObject(layerId, OpenMode.ForRead);
+                                // Xref layers ("XREF|LAYER") are written only when asked for.
+                                if (!layer.IsDependent || Layer_Options_Dic[LAYERDATA_SETTINGS.INC_XREF_LAYER] == "True")
+                                {
+                                    writer.Write(layer.Name);
+                                    if (Layer_Options_Dic[LAYERDATA_SETTINGS.INC_LAYER_PROP] == "True")
+                                    {
+                                        WriteProp(writer, layer, seperator);
+                                    }
+                                    writer.WriteLine();
+                                }
+                            }
+                        }
+                        writer.WriteLine();
+                    }
+                    work_logger.Write_File_Close("True");
+                }
+                writer.Close();
+            }
+            /* RALRERO END */
         }
 
         [CommandMethod("Ralrero_RC")]
@@ -560,11 +710,11 @@ namespace RalreRo_IO_2122
                                         }
                                     }
                                 }
+                                tr.Commit();
                             }
                             try
                             {
-                                // There is no commit before SaveAs; the saved file holds the
-                                // database state at that moment.
+                                // The changes were committed above, so the saved file holds them.
                                 db.SaveAs(myAcadFile.File_Path, DwgVersion.AC1027);
                             }
                             catch

@@ -10,8 +10,9 @@ namespace Acad2015
     public class Autocad_interop_2015 : CaIAcad.IAcad
     {
         #region defines
-        private const string AUTOCAD_VERSION = "AutoCAD.Application.20";
-        private const string DLL_TO_LOAD = "RalreRo_IO_1920.dll";
+        // Set by the constructors of the later versions (Acad2016 ... Acad2023).
+        protected string AUTOCAD_VERSION = "AutoCAD.Application.20";
+        protected string DLL_TO_LOAD = "RalreRo_IO_1920.dll";
         #endregion
         #region Bojects
         private AcadApplication objAcApp;
@@ -89,7 +90,7 @@ namespace Acad2015
 
         /// <summary>
         /// Attaches to an already running instance registered under the ProgID
-        /// AutoCAD.Application.20, and returns false when none is found.
+        /// AUTOCAD_VERSION (AutoCAD.Application.20 for 2015), and returns false when none is found.
         /// </summary>
         public bool FindActivAutocad()
         {
@@ -666,7 +667,7 @@ namespace Acad2015
 
             objAcDoc = objAcApp.ActiveDocument;
 
-            objAcApp.ActiveDocument.SendCommand("(command \"NETLOAD\" \"" + PLUGIN_DIR + "RalreRo_IO_1920.dll\")\r");
+            objAcApp.ActiveDocument.SendCommand("(command \"NETLOAD\" \"" + PLUGIN_DIR + DLL_TO_LOAD + "\")\r");
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Autodesk.AutoCAD.Geometry;
 using Microsoft.Win32;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Media3D;

@@ -1,14 +1,4 @@
 using System.Windows;
-
-using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.Geometry;
-
-using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.Colors;
-using Autodesk.AutoCAD.Windows.Data;
-using Autodesk.Windows;
 using System.Windows.Controls;
 
 namespace Ralrero {

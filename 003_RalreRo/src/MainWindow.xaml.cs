@@ -1,7 +1,4 @@
-using CIAcad;
 using ICSharpCode.AvalonEdit;
-using ICSharpCode.AvalonEdit.Rendering;
-using ICSharpCode.AvalonEdit.Search;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

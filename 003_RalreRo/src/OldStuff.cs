@@ -1,17 +1,5 @@
 using System.Windows;
 
-using Autodesk.AutoCAD.ApplicationServices.Core;
-using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Runtime;
-
-using Autodesk.AutoCAD.ApplicationServices;
-using Acad = Autodesk.AutoCAD.Internal.Utils;
-using acApp = Autodesk.AutoCAD.ApplicationServices.Application;
-
-using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
-
 namespace RalreRo {
     /// <summary>
     /// Holds empty handlers and methods with no callers in the shown code; nothing here runs, so

@@ -989,9 +989,7 @@ namespace Ralrero
                                                                     }
                                                                 case "RemaneOneFile":
                                                                     {
-                                                                        // Both outcomes break, so the return value does not
-                                                                        // change the flow here.
-                                                                        if (((Work_Rename)this.project.pt_activ_work).Rename_One_File() == false) { break; }
+                                                                        ((Work_Rename)this.project.pt_activ_work).Rename_One_File();
                                                                         break;
                                                                     }
                                                                 case "RemaneOneFileDone":
@@ -1878,7 +1876,7 @@ namespace Ralrero
             MessageEventArgs args = new MessageEventArgs(message_typ, message, sub_message);
             OnRaiseMessageEvent(args);
         }
-        public void RaiseCommandEvent(string command_typ, Object command_data, Object command_pt)
+        public void RaiseCommandEvent(string command_typ, Object command_data = null, Object command_pt = null)
         {
             CommandEventArgs args = new CommandEventArgs(command_typ, command_data, command_pt);
             OnRaiseCommandEvent(args);

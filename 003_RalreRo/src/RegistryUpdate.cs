@@ -1,5 +1,3 @@
-using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.Runtime;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ICSharpCode.AvalonEdit.Search;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using Acad;
 using System;
 using System.IO;
 using System.Windows;

@@ -7,8 +7,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Linq;
-using CIAcad.ACAD_DataWrite;
-using CIAcad.ACAD_DataRead;
 
 namespace Ralrero
 {

@@ -6,8 +6,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Linq;
-using CIAcad.ACAD_DataWrite;
-using CIAcad.ACAD_DataRead;
 using System.Windows.Documents;
 using System.Text;
 

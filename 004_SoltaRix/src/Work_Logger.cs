@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using RalreRo_IO_2122;
 
 namespace SoltaRix
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using CIAcad;
 using System;
 using System.Security.Cryptography;
 using System.Windows.Controls.Primitives;

@@ -2,7 +2,6 @@ using Microsoft.Win32;
 using System.Security.Cryptography;
 
 using System.Windows;
-using CIAcad;
 using System.IO;
 
 using MessageBox = System.Windows.MessageBox;
