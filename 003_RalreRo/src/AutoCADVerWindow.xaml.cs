@@ -26,6 +26,7 @@ namespace Ralrero {
             // cast-then-Content access throws.
             if (pt_ProgramSetting.Setting_Dictionary.ContainsKey("User_Autocad_Default_Version")) {
                 pt_ProgramSetting.Setting_Dictionary["User_Autocad_Default_Version"] = (User_Autocad_Default_Version.SelectedItem as ComboBoxItem).Content.ToString();
+                pt_ProgramSetting.WriteSettings();
             }
             this.Close();
         }

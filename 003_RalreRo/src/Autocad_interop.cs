@@ -513,7 +513,7 @@ namespace Ralrero {
       bgw_work_session_id = Registry.GetValue(C_REG_DIR_ROT, "work_session_id", "").ToString();
       bgw_autocad_default_version = Registry.GetValue(C_REG_DIR_ROT, "autocad_default_version", "").ToString();
       if (Registry.GetValue(C_REG_DIR_ROT, "autocad_run_background", "").ToString().ToLower() == "true") {
-        bgw_autoCad_visible = true;
+        bgw_autoCad_visible = false;
       } else { bgw_autoCad_visible = true; }
 
 

@@ -455,9 +455,9 @@ namespace Ralrero
                                                             EnableMainWindow_After_PRE_WORK();
                                                             This.RaiseCommandEvent("Work_Event_WorkStart", null, null);
                                                             ((Work_Progress)project.pt_activ_work).pt_main_panel.Work_ProgressBar_Label.Content = "0 %";
-                                                            ((Work_Progress)project.pt_activ_work).pt_main_panel.Work_ProgressBar_Label_Count.Content = "0/" + Get_Tot_Work_Count().ToString();
                                                             New_Work_Session_ID();
                                                             MakeChanges_Run();
+                                                            ((Work_Progress)project.pt_activ_work).pt_main_panel.Work_ProgressBar_Label_Count.Content = "0/" + Get_Tot_Work_Count().ToString();
                                                             break;
                                                         }
                                                     case "Completed":
@@ -1316,9 +1316,9 @@ namespace Ralrero
                 ((Work_AcadBlockRev)project.pt_work_to_run).ConvetGridDataToDataClassTabel();
                 ((Work_AcadBlockRev)project.pt_work_to_run).WriteChangesToFile();
                 this.user_activity.Add_Block(1, ((Work_AcadBlockRev)project.pt_work_to_run).Get_File_Count()); ;
-                // Unlike the AcadBlock branch, this routes straight to Work_Event_WorkCompleted,
-                // so no WorkComplet step runs for revision blocks after writing.
-                AutoCad_API.SendComandsToBackgroundWorker("Block_Write-Work_Event_WorkCompleted");
+                // As in the AcadBlock branch, WorkComplet resets the grid's old values before
+                // completion.
+                AutoCad_API.SendComandsToBackgroundWorker("Block_Write-Work_Command_AcadBlockRev_WorkComplet");
             }
             if (project.pt_work_to_run.GetType() == typeof(Work_ScriptBatch))
             {
@@ -1335,8 +1335,9 @@ namespace Ralrero
 
         #region Function
         /// <summary>
-        /// This sets whether the start-one command is enabled for the active work. Work Progress is
-        /// never startable, and types not listed keep the previous value.
+        /// This sets whether the start-one command is enabled for the active work. Work Progress and
+        /// the layer data, xref data and xref works, which run from their own panels, are never
+        /// started by Start.
         /// </summary>
         public void WorkStatusChange()
         {
@@ -1369,6 +1370,9 @@ namespace Ralrero
                         break;
 
                     case "Ralrero.Work_Progress":
+                    case "Ralrero.Work_LayerData":
+                    case "Ralrero.Work_XrefData":
+                    case "Ralrero.Work_Xref":
                         this.parameter.Can_Work_StartOne_Executed = false;
                         break;
                     case "Ralrero.Work_Rename":

@@ -273,6 +273,7 @@ namespace Ralrero
                         StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
                         sw1.Write(this.Script_textbox.Text);
                         sw1.Close();
+                        this.pt_main_panel.File_Name.Content = file_name;
                         ProgramManager.This.RaiseMessageEvent("Overlay_PopNewMessage", "File saved", Path.GetFileName(file_name));
                     }
                     else
@@ -285,6 +286,7 @@ namespace Ralrero
                     StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
                     sw1.Write(this.Script_textbox.Text);
                     sw1.Close();
+                    this.pt_main_panel.File_Name.Content = file_name;
                     ProgramManager.This.RaiseMessageEvent("Overlay_PopNewMessage", "File saved", Path.GetFileName(file_name));
                 }
             }

@@ -237,8 +237,8 @@ namespace Ralrero
             // fire while the XAML is still loading see it as null and are ignored.
             if (File_Name != null)
             {
-                // Index 4 is "Selected layouts", the only choice that needs the extra name/index
-                // options.
+                // Index 4 is "Sheets whose name", the only choice that needs the extra
+                // contains/does not contain options.
                 if (Layout_Combobox.SelectedIndex == 4)
                 {
                     StackPanel_ExOptions.Visibility = Visibility.Visible;

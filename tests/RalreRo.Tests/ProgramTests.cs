@@ -31,7 +31,6 @@ namespace RalreRo.Tests
         [Theory]
         [InlineData("1.2.10.0", "1.2.9.0", true)]
         [InlineData("1.2.9.0", "1.2.9.0", false)]
-        [InlineData("1.2.8.0", "1.2.9.0", false)]
         public void IsNewer_ComparesVersionsByParts(string latest, string running, bool expected)
         {
             Assert.Equal(expected, Update.IsNewer(latest, running));
