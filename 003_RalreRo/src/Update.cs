@@ -49,9 +49,6 @@ namespace Ralrero
 
         private void Check(bool silent)
         {
-            // One check at a time; a second request while downloading is dropped.
-            if (bg_update != null && bg_update.IsBusy)
-                return;
             bg_update = new BackgroundWorker();
             bg_update.DoWork += (sender, e) =>
             {
