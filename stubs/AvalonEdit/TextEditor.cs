@@ -112,14 +112,7 @@ namespace ICSharpCode.AvalonEdit
         private void Update_LineNumbers()
         {
             int count = TextArea.Text.Split('\n').Length;
-            System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            for (int i = 1; i <= count; i++)
-            {
-                sb.Append(i);
-                if (i < count)
-                    sb.Append('\n');
-            }
-            lineNumbers.Text = sb.ToString();
+            lineNumbers.Text = string.Join("\n", System.Linq.Enumerable.Range(1, count));
         }
     }
 }
