@@ -142,6 +142,12 @@ namespace Ralrero
                 }
 
             }
+            // A tab left of the active one moves the active tab and work one place down.
+            else if (i_to_Remove < activ_tab_index)
+            {
+                activ_tab_index -= 1;
+                activ_work_index -= 1;
+            }
             //Go throu all the work and try to se what is what.
             //Calculate all index for each work parent tab item and check if its the same as i_to_Remove
             foreach (object work in worklist)

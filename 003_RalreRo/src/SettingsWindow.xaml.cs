@@ -127,6 +127,12 @@ namespace Ralrero
                 if (SD.IsNew_Value())
                 {
                     pt_ProgramSetting.Setting_Dictionary[SD.Control_Name] = SD.Directory_TextBox.Text;
+                    // The works and AutoCAD's plug-in use the program's folder inside the temp folder.
+                    if (SD.Control_Name == ProgramSetting.C_SETTINGS_User_Directory_Temp)
+                    {
+                        pt_ProgramSetting.Setting_Dictionary[ProgramSetting.C_SETTINGS_Program_Directory_Temp] = SD.Directory_TextBox.Text + ProgramSetting.C_REG_DIR_RALRERO;
+                        System.IO.Directory.CreateDirectory(SD.Directory_TextBox.Text + ProgramSetting.C_REG_DIR_RALRERO);
+                    }
                 }
             }
 

@@ -146,8 +146,6 @@ namespace Ralrero
             pt_datagrid = datagrid;
             pt_panel_main_rev_toolbar = rev_toolbar;
 
-            // Hit testing starts disabled, so the grid ignores mouse input here.
-            datagrid.IsHitTestVisible = false;
 
 
             // Ini correct scrolling issues

@@ -333,12 +333,12 @@ namespace Ralrero
                         {
                             case "0":
                                 // Position "0" puts the text before the name, e.g. "A1.dwg" with
-                                // "X_" gives "X_A1.dwg"; position "1" appends after the extension,
-                                // giving "A1.dwgX_".
+                                // "X_" gives "X_A1.dwg"; position "1" puts it after the name,
+                                // before the extension, giving "A1X_.dwg".
                                 finalname = Name_only.Insert(0, add_text);
                                 break;
                             case "1":
-                                finalname = Name_only + add_text;
+                                finalname = Path.GetFileNameWithoutExtension(old_path) + add_text + Path.GetExtension(old_path);
                                 break;
                             default:
                                 // Any other position gives an empty name, so the target becomes

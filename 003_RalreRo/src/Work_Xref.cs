@@ -292,13 +292,12 @@ namespace Ralrero
 
         public void Match_Drawings()
         {
+            Drawing_Collection = new DWG_Collection();
             //Make Drawing Data
             foreach (Item_Drawing item in pt_main_panel.Drawing_and_Xref_Listbox.Items)
             {
                 Drawing_Data DD = new Drawing_Data(item.file_name);
                 DD.item_Drawing = item;
-                // Entries are appended to the field collection, so running this again adds every
-                // file a second time.
                 Drawing_Collection.Drawing_Data_List.Add(DD);
             }
 
@@ -340,6 +339,8 @@ namespace Ralrero
 
         public void Match_XrefDrawings_test()
         {
+            Xref_Collection = new DWG_Collection();
+            Drawing_Collection = new DWG_Collection();
             //Make Xref Data
             foreach (Item_Drawing item in pt_main_panel.Xref_Listbox.Items)
             {
@@ -356,9 +357,8 @@ namespace Ralrero
 
                 foreach (Drawing_Data item_X in Xref_Collection.Drawing_Data_List)
                 {
-                    // Every drawing starts with a zero score for each xref name. Dictionary.Add
-                    // throws if two xrefs share a file name.
-                    DD.score_xref_list.Add(item_X.file_name, 0);
+                    // Every drawing starts with a zero score for each xref name.
+                    DD.score_xref_list[item_X.file_name] = 0;
                 }
 
                 Drawing_Collection.Drawing_Data_List.Add(DD);
