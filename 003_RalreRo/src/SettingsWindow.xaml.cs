@@ -131,7 +131,7 @@ namespace Ralrero
                     if (SD.Control_Name == ProgramSetting.C_SETTINGS_User_Directory_Temp)
                     {
                         pt_ProgramSetting.Setting_Dictionary[ProgramSetting.C_SETTINGS_Program_Directory_Temp] = SD.Directory_TextBox.Text + ProgramSetting.C_REG_DIR_RALRERO;
-                        System.IO.Directory.CreateDirectory(SD.Directory_TextBox.Text + ProgramSetting.C_REG_DIR_RALRERO);
+                        System.IO.Directory.CreateDirectory(pt_ProgramSetting.Setting_Dictionary[ProgramSetting.C_SETTINGS_Program_Directory_Temp]);
                     }
                 }
             }
