@@ -104,10 +104,10 @@ namespace RalreRo_IO_2122
             String seperator = LAYERDATA_SETTINGS.SEPERATOR_TYPE_TAB;
 
             /* RALRERO START */
-            if (Setup_Ralrero())
+            if (Setup_Ralrero() || Xref_Options_Dic == null)
             {
-                // Options load only when the session id has changed since the last run; otherwise
-                // the dictionary from the previous run is reused.
+                // Options load when the session id has changed since the last run, or when none
+                // are loaded yet; otherwise the dictionary from the previous run is reused.
                 Xref_Options_Dic = ReadOptions(RALRERO_TEMP_DIR + FILE_WORK_XREFDATA_OPTIONS);
 
             }
@@ -121,6 +121,7 @@ namespace RalreRo_IO_2122
                 // Opens in append mode, so output from earlier runs in the same session stays in
                 // the file.
                 StreamWriter writer = new StreamWriter(RALRERO_TEMP_DIR + FILE_WORK_XREFDATA, true);
+                using (writer)
                 foreach (String file in ListOfFiles)
                 {
                     if (file != "")
@@ -238,6 +239,7 @@ namespace RalreRo_IO_2122
             Readfilelist(ListOfFiles);
             // Opens in append mode, as the other output files.
             StreamWriter writer = new StreamWriter(RALRERO_TEMP_DIR + FILE_WORK_BLOCK_DATA, true);
+            using (writer)
             foreach (String file in ListOfFiles)
             {
                 work_logger.Write_File_Open(file);
@@ -315,7 +317,7 @@ namespace RalreRo_IO_2122
             String seperator = LAYERDATA_SETTINGS.SEPERATOR_TYPE_TAB;
 
             /* RALRERO START */
-            if (Setup_Ralrero())
+            if (Setup_Ralrero() || Layer_Options_Dic == null)
             {
                 Layer_Options_Dic = ReadOptions(RALRERO_TEMP_DIR + FILE_WORK_LAYERDATA_OPTIONS);
             }
@@ -331,6 +333,7 @@ namespace RalreRo_IO_2122
                 List<String> ListOfFiles = new List<string>();
                 Readfilelist(ListOfFiles);
                 StreamWriter writer = new StreamWriter(RALRERO_TEMP_DIR + FILE_WORK_LAYERDATA, true);
+                using (writer)
                 foreach (String file in ListOfFiles)
                 {
                     work_logger.Write_File_Open(file);
@@ -403,6 +406,7 @@ namespace RalreRo_IO_2122
             }
             else
             {
+                work_logger = new Work_Logger(this.RALRERO_TEMP_DIR, this);
                 last_work_session_id = work_session_id;
                 Readfilelist(ListOfFiles);
             }
@@ -452,11 +456,12 @@ namespace RalreRo_IO_2122
                     {
                        
                         // Saves over the source file in a fixed drawing format; a failed save
-                        // skips to the next file without logging.
+                        // is reported and skips to the next file.
                         db.SaveAs(file, DwgVersion.AC1027);
                     }
                     catch
                     {
+                        ed.WriteMessage("\nUnable to save drawing file. ");
                         continue;
                     }
                     
@@ -720,6 +725,8 @@ namespace RalreRo_IO_2122
                             catch
                             {
                                 work_logger.Write_Error("Unable to Save file.");
+                                work_logger.Write_File_Close("False");
+                                continue;
                             }
                             work_logger.Write_File_Close("True");
                         }
@@ -813,11 +820,11 @@ namespace RalreRo_IO_2122
                                                 line = myStreamReader.ReadLine();
                                             }
                                         }
+                                        // Reads the line after the attribute section, which is
+                                        // taken to be the block's closing brace.
+                                        line = myStreamReader.ReadLine();
                                     }
                                 }
-                                // Reads the line after the block or attribute section, which is
-                                // taken to be the block's closing brace.
-                                line = myStreamReader.ReadLine();
 
                             }
                             // Moves to the next line; the loop checks for "[BLOCK]" or the file's
@@ -892,6 +899,7 @@ namespace RalreRo_IO_2122
 
                 StreamReader read_options = new StreamReader(file);
 
+                using (read_options)
                 while (!read_options.EndOfStream)
                 {
                     String line = read_options.ReadLine();

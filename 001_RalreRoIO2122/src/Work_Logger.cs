@@ -81,6 +81,7 @@ namespace RalreRo_IO_2122
             {
                 
                 StreamWriter writer = File.AppendText(RalreRoTempDir + pt_Ralrero_EOF.FILE_WORK_REPORT_LOG);
+                using (writer)
                 writer.WriteLine(line);
                 
                 writer.Close();

@@ -659,11 +659,12 @@ namespace Acad2015
         /// <summary>
         /// Loads the plugin through a LISP command expression so NETLOAD takes the path as an
         /// argument instead of asking for a file. PLUGIN_DIR must already end with a separator,
-        /// because the file name is appended directly.
+        /// because the file name is appended directly. Backslashes become forward slashes, as a
+        /// backslash starts an escape inside a LISP string.
         /// </summary>
         public void Run_Load_Ralrero_Plugin()
         {
-            PLUGIN_DIR = PLUGIN_DIR.Replace("\\"[0].ToString(), "\\");
+            PLUGIN_DIR = PLUGIN_DIR.Replace("\\"[0].ToString(), "/");
 
             objAcDoc = objAcApp.ActiveDocument;
 
@@ -672,16 +673,16 @@ namespace Acad2015
 
         /// <summary>
         /// Called from the constructor, so the registry values are read once per instance. A value
-        /// missing from the key comes back as an empty string.
+        /// missing from the key, or a missing key, comes back as an empty string.
         /// </summary>
         public void GetDirectorys()
         {
 
-            RALRERO_TEMP_DIR = Microsoft.Win32.Registry.GetValue(C_REG_DIR_ROT, C_REG_VAR_TEMP_DIR, "").ToString();
+            RALRERO_TEMP_DIR = Convert.ToString(Microsoft.Win32.Registry.GetValue(C_REG_DIR_ROT, C_REG_VAR_TEMP_DIR, ""));
             // A separator is added here so the template name can be appended. For example,
             // C:\RalreRo becomes C:\RalreRo\acadiso.dwt.
-            RALRERO_DIR = Microsoft.Win32.Registry.GetValue(C_REG_DIR_ROT, C_REG_VAR_PROGRAM_DIR, "").ToString() + @"\";
-            PLUGIN_DIR = Microsoft.Win32.Registry.GetValue(C_REG_DIR_ROT, C_REG_VAR_PLUGIN, "").ToString();
+            RALRERO_DIR = Convert.ToString(Microsoft.Win32.Registry.GetValue(C_REG_DIR_ROT, C_REG_VAR_PROGRAM_DIR, "")) + @"\";
+            PLUGIN_DIR = Convert.ToString(Microsoft.Win32.Registry.GetValue(C_REG_DIR_ROT, C_REG_VAR_PLUGIN, ""));
         }
 
         public long Get_AutoCAD_HWND()
@@ -829,8 +830,7 @@ namespace Acad2015
                         objAcDoc = objAcApp.ActiveDocument;
                         // The matched drawing was activated above, so the active document is the
                         // one that gets closed.
-                        API_Save_Close_file(save);
-                        value_closed = true;
+                        value_closed = API_Save_Close_file(save);
                     }
                     exit_bool = true;
                 }

@@ -78,6 +78,7 @@ namespace SoltaRix
                 // with a separator. Reopening per line keeps each entry on disk even if the host
                 // crashes.
                 StreamWriter log = File.AppendText(RalreRoTempDir + pt_Ralrero_EOF.FILE_WORK_REPORT_LOG);
+                using (log)
                 log.WriteLine(line);
                 log.Close();
             }

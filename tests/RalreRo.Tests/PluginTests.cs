@@ -1,5 +1,6 @@
 namespace RalreRo.Tests
 {
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using Microsoft.Win32;
@@ -58,7 +59,7 @@ namespace RalreRo.Tests
         }
 
         [Fact]
-        public void Ralrero_XrefData_UnreadableDrawing_LeavesOutputReadable()
+        public void Ralrero_XrefData_Failure_LeavesOutputReadable()
         {
             using (var s = new PluginSession())
             {
@@ -72,6 +73,37 @@ namespace RalreRo.Tests
                 Assert.Equal(new[] { ";File: " + a, "", "/x/site.dwg", "", "", ";File: " + s.FilePath("bad.dwg") },
                              s.Lines("xrefdata-#.dat"));
                 Assert.Contains("C_ERROR=Unable to read drawing file.", s.Lines("work_report_log-#.txt"));
+            }
+            using (var s = new PluginSession())
+            {
+                string a = s.Drawing("a.dwg", "XREF\tSite\t/x/site.dwg", "LAYOUT\tModel");
+                s.WorkFile(a);
+                s.Write("xrefdata-options-#.dat", "XREF_NAME=True");
+
+                Assert.Throws<KeyNotFoundException>(() => new Ralrero_AutoCad_IO().Ralrero_XrefData());
+
+                Assert.Equal(new[] { ";File: " + a, "", "Site\t" }, s.Lines("xrefdata-#.dat"));
+            }
+        }
+
+        [Fact]
+        public void Commands_AfterTheScriptCommandOfTheSameSession_LogAndLoadTheirOptions()
+        {
+            using (var s = new PluginSession())
+            {
+                string a = s.Drawing("a.dwg", "XREF\tSite\t/x/site.dwg", "LAYOUT\tLayout1", "INSERT\t20\tTITLE\t0\t0\t0", "ATTRIB\tREV\tA");
+                s.WorkFile(a);
+                s.Write("block_changes-#.dat", "[FILE]", "{", a, "[BLOCK]", "{", "32", "TITLE", "Layout1", "Layout1",
+                        "[ATTRIBUTES]", "{", "REV", "B", "A", "}", "}", "}");
+                s.Write("xrefdata-options-#.dat", "XREF_NAME=True", "XREF_PATH=True");
+                var io = new Ralrero_AutoCad_IO();
+
+                io.Ralrero_Script();
+                io.WriteBlockFromFile();
+                io.Ralrero_XrefData();
+
+                Assert.Contains("ATTRIB\tREV\tB", File.ReadAllLines(a));
+                Assert.Contains("Site\t/x/site.dwg", s.Lines("xrefdata-#.dat"));
             }
         }
 
@@ -131,6 +163,7 @@ namespace RalreRo.Tests
                 s.Write("block_changes-#.dat", "[FILE]", "{", a,
                         "[BLOCK]", "{", "31", "DOOR", "Model", "Model",
                         "[ATTRIBUTES]", "{", "NO", "D2", "D1", "WIDTH", "1000", "800", "}", "}",
+                        "[BLOCK]", "{", "31", "DOOR", "Model", "Model", "}",
                         "[BLOCK]", "{", "32", "TITLE", "Sheet A", "Layout1",
                         "[ATTRIBUTES]", "{", "REV", "B", "A", "}", "}",
                         "}");
