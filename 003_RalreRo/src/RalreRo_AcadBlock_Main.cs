@@ -172,13 +172,14 @@ namespace Ralrero
         }
         /// <summary>
         /// A LeftCtrl release keeps typing from reaching the cell for one second. Each release
-        /// creates a new timer; earlier ones still run and may clear the flag early.
+        /// disposes the earlier timer and creates a new one.
         /// </summary>
         private void KeyUp_Event(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.LeftCtrl)
             {
                 // Set command ctrl for one second
+                if (command_timmer != null) command_timmer.Dispose();
                 command_timmer = new System.Timers.Timer();
                 command_timmer.Interval = 1000;
                 command_timmer.Elapsed += OnTimedEvent;
@@ -438,7 +439,7 @@ namespace Ralrero
                     string sw;
 
                     // Open the data file
-                    StreamReader myfile = new StreamReader(File_Path);
+                    using StreamReader myfile = new StreamReader(File_Path);
                     acad_BDC.Clear();
                     AcadFile acad_f;
                     AcadBlock acad_b;
@@ -458,7 +459,7 @@ namespace Ralrero
                                 acad_BDC.Add(acad_f);
                                 sw = myfile.ReadLine();
                                 //slutt data
-                                while (sw != "}") //while inner
+                                while (sw != "}" && sw != null) //while inner
                                 {
                                     if (sw == "[BLOCK]")
                                     {
@@ -467,7 +468,8 @@ namespace Ralrero
                                             // Start block data
                                             acad_b = new AcadBlock(myfile.ReadLine(), myfile.ReadLine(), myfile.ReadLine());
                                             acad_f.Add(acad_b);
-                                            if (myfile.ReadLine() == "[POSITION]")
+                                            sw = myfile.ReadLine();
+                                            if (sw == "[POSITION]")
                                             {
                                                 if (myfile.ReadLine() == "{")
                                                 {
@@ -488,11 +490,9 @@ namespace Ralrero
                                                 }
                                                 //Block point
                                                 sw = myfile.ReadLine();             // Read way from point
+                                                sw = myfile.ReadLine();
                                             }
-                                            // This read happens whether or not a "[POSITION]"
-                                            // group was present, so a block without position must
-                                            // go straight to "[ATTRIBUTES]".
-                                            if (myfile.ReadLine() == "[ATTRIBUTES]")
+                                            if (sw == "[ATTRIBUTES]")
                                             {
                                                 if (myfile.ReadLine() == "{")
                                                 {
@@ -500,7 +500,7 @@ namespace Ralrero
                                                     sw = myfile.ReadLine();
                                                     // Attributes come as line pairs, tag then value; a
                                                     // lone "}" where a tag would be ends the list.
-                                                    while (sw != "}")
+                                                    while (sw != "}" && sw != null)
                                                     {
                                                         acad_a = new AcadAttribute();
                                                         acad_a.Tag = sw;
@@ -524,8 +524,6 @@ namespace Ralrero
                         }
 
                     }
-                    // The reader is closed only here; an exception while parsing leaves the file
-                    // open.
                     myfile.Close();
                     retry = true;
                 }

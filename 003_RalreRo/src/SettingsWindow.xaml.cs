@@ -136,6 +136,14 @@ namespace Ralrero
                 }
             }
 
+            foreach (Settings_Checkbox SC in Program_Directories_StackPanel.Children)
+            {
+                if (SC.IsNew_Value)
+                {
+                    pt_ProgramSetting.Setting_Dictionary[SC.Control_Name] = SC.Control_CheckBox.IsChecked.ToString();
+                }
+            }
+
             // Updates changes one by one
             if (pt_ProgramSetting.Setting_Dictionary.ContainsKey("User_One_FileList"))
             {
@@ -144,10 +152,10 @@ namespace Ralrero
                 pt_ProgramSetting.Setting_Dictionary["User_One_FileList"] = User_One_FileList.IsChecked.ToString();
             }  
 
-            if (pt_ProgramSetting.Setting_Dictionary.ContainsKey("User_Autocad_Default_Version"))
+            // With no version item selected, for example when the stored version matched none of
+            // the items, the stored version is kept.
+            if (pt_ProgramSetting.Setting_Dictionary.ContainsKey("User_Autocad_Default_Version") && User_Autocad_Default_Version.SelectedItem != null)
             {
-                // Throws if no version item is selected, for example when the stored version
-                // matched none of the items.
                 pt_ProgramSetting.Setting_Dictionary["User_Autocad_Default_Version"] = ((ComboBoxItem)User_Autocad_Default_Version.SelectedItem).Content.ToString();
             }
             

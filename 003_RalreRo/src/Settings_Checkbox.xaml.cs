@@ -20,12 +20,13 @@ namespace Ralrero
             
             Control_Name = name;
             Control_CheckBox.Content = name; 
-            Control_CheckBox.IsChecked = SharedFunctions.StringToBool(value);
             Start_Value = SharedFunctions.StringToBool(value);
+            Control_CheckBox.IsChecked = SharedFunctions.StringToBool(value);
+            Control_CheckBox.Unchecked += Control_CheckBox_Checked;
         }
 
         /// <summary>
-        /// Wired only to Checked, so unchecking does not update IsNew_Value.
+        /// Runs on Checked and Unchecked, so IsNew_Value tells whether the box differs from its start.
         /// </summary>
         private void Control_CheckBox_Checked(object sender, RoutedEventArgs e)
         {

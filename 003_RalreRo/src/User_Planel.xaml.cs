@@ -64,8 +64,8 @@ namespace Ralrero
             Typ_LeftPlanel = true;
             Typ_RightPlanel = false;
             Typ_MiddelPanel = false;
-            LeftControlBorder.Visibility = Visibility.Visible;
-            RightControlBorder.Visibility = Visibility.Collapsed;
+            LeftControlBorder.Visibility = Visibility.Collapsed;
+            RightControlBorder.Visibility = Visibility.Visible;
 
         }
         // Make layout for Middle Panel

@@ -434,7 +434,7 @@ namespace Ralrero
             {
                 if (System.IO.File.Exists(File_Path))
                 {
-                    StreamReader l_stream = new StreamReader(File_Path);
+                    using StreamReader l_stream = new StreamReader(File_Path);
                     string l_l;
 
                     // The collection is cleared only once the file exists, so a failed read leaves
@@ -465,7 +465,7 @@ namespace Ralrero
                                 l_l = l_stream.ReadLine();
 
                                 // ---------------------------------------------------------------------
-                                while (l_l != "}")
+                                while (l_l != "}" && l_l != null)
                                 {
                                     //Block
 
@@ -512,7 +512,7 @@ namespace Ralrero
                                                     // Attribute lines come in tag/value pairs until a
                                                     // lone "}". A tag literally equal to "}" would end
                                                     // the list early.
-                                                    while (l_l != "}")
+                                                    while (l_l != "}" && l_l != null)
                                                     {
                                                         Attribut_FII = new AcadAttribute();
                                                         Attribut_FII.Tag = l_l;

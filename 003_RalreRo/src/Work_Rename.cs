@@ -241,11 +241,11 @@ namespace Ralrero
                         // If the worker is still busy the request is dropped silently, so callers
                         // must wait for the completion event before asking for the next file.
                         if (!backgroundWorkerRename.IsBusy)
-                            backgroundWorkerRename.RunWorkerAsync("Replace|" + ListBox_item.ToolTip + "|" + pt_main_panel.Replace_Texbox_From.Text + "|" + pt_main_panel.Replace_Texbox_To.Text);
+                            backgroundWorkerRename.RunWorkerAsync(new string[] { "Replace", (string)ListBox_item.ToolTip, pt_main_panel.Replace_Texbox_From.Text, pt_main_panel.Replace_Texbox_To.Text });
                         break;
                     case 1: // Add
                         if (!backgroundWorkerRename.IsBusy)
-                            backgroundWorkerRename.RunWorkerAsync("Add|" + ListBox_item.ToolTip + "|" + pt_main_panel.Add_Texbox.Text + "|" + pt_main_panel.Add_ComboBox.SelectedIndex.ToString());
+                            backgroundWorkerRename.RunWorkerAsync(new string[] { "Add", (string)ListBox_item.ToolTip, pt_main_panel.Add_Texbox.Text, pt_main_panel.Add_ComboBox.SelectedIndex.ToString() });
                         break;
                     default:
                         break;
@@ -288,15 +288,15 @@ namespace Ralrero
                 // throws, which the catch turns into an Error result.
                 R_NAME = Path.GetFileName(old_path).Replace(replace_text, replace_with);
 
-                finalPath =PATH + "\\" + R_NAME;
+                finalPath =Path.Combine(PATH, R_NAME);
 
                 // An unchanged name is reported as success with the old path, so the list item
                 // stays the same and the batch moves on.
                 if (old_path != finalPath)
                 {
                     // An existing target is reported as an Error result instead of being
-                    // overwritten.
-                    if (!File.Exists(finalPath))
+                    // overwritten; the same file under another letter case is renamed.
+                    if (!File.Exists(finalPath) || string.Equals(old_path, finalPath, StringComparison.OrdinalIgnoreCase))
                     {
                         File.Move(old_path, finalPath);
                         result = "Replace|" + finalPath;
@@ -342,12 +342,12 @@ namespace Ralrero
                                 break;
                             default:
                                 // Any other position gives an empty name, so the target becomes
-                                // the folder path followed by a backslash.
+                                // the folder path itself.
                                 finalname = "";
                                 break;
                         }
 
-                        finalPath = Path_only + "\\" + finalname;
+                        finalPath = Path.Combine(Path_only, finalname);
 
                         if (old_path != finalPath)
                         {
@@ -382,7 +382,7 @@ namespace Ralrero
         private void backgroundWorkerRename_DoWork(object sender, DoWorkEventArgs e)
         {
             // The first field chooses the operation; an unknown tag leaves the result empty.
-            string[] prop = ((string)e.Argument).Split(new char[] { '|' });
+            string[] prop = (string[])e.Argument;
             string result = "";
             switch (prop[0])
             {

@@ -172,7 +172,8 @@ namespace Ralrero
             }
             else
             {
-                this.pt_main_panel.Button_Test_Script.IsEnabled = false;
+                if (this.pt_main_panel != null)
+                    this.pt_main_panel.Button_Test_Script.IsEnabled = false;
                 return false;
             }
         }
@@ -240,7 +241,7 @@ namespace Ralrero
                 // reaches the catch below.
                 if (Info.IsReadOnly == false)
                 {
-                    StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
+                    using StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
                     sw1.Write(this.Script_textbox.Text);
                     sw1.Close();
                     ProgramManager.This.RaiseMessageEvent("Overlay_PopNewMessage", "File saved", Path.GetFileName(file_name));
@@ -270,7 +271,7 @@ namespace Ralrero
 
                     if (Info.IsReadOnly == false)
                     {
-                        StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
+                        using StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
                         sw1.Write(this.Script_textbox.Text);
                         sw1.Close();
                         this.pt_main_panel.File_Name.Content = file_name;
@@ -283,7 +284,7 @@ namespace Ralrero
                 }
                 else
                 {
-                    StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
+                    using StreamWriter sw1 = new StreamWriter(file_name, false, System.Text.Encoding.UTF8);
                     sw1.Write(this.Script_textbox.Text);
                     sw1.Close();
                     this.pt_main_panel.File_Name.Content = file_name;

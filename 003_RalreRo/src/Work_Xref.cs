@@ -308,6 +308,7 @@ namespace Ralrero
 
         public void Match_XrefDrawings()
         {
+            Xref_Collection = new DWG_Collection();
             //Make Drawing Data
             foreach (Item_Drawing item in pt_main_panel.Xref_Listbox.Items)
             {
@@ -475,6 +476,7 @@ namespace Ralrero
 
             //Settings File
             SW = new StreamWriter(ProgramManager.This.Program_Settings.Get_Setting("User_Directory_Temp") + "\\RalreRo" + "\\" + ProgramManager.This.Program_Settings.File_Work_Script_Options, false);
+            SW.Close();
         }
     }
 }

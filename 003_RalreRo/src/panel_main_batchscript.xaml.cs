@@ -406,12 +406,16 @@ namespace Ralrero
             {
                 string tooltip = ProgramManager.This.pt_Acad_Command.Get_Toltip(wordUnderCaret);
                 // The tooltip only opens for words that have help text. Hovering over an unknown
-                // word leaves it in whatever state it was already in.
+                // word closes it.
                 if (tooltip != "")
                 {
                     toolTip_TextBlock.Text = tooltip;
                     toolTip_TextBlock.Text = toolTip_TextBlock.Text + " " + ProgramManager.This.pt_Acad_Command.Get_Type(wordUnderCaret);
                     pt_toolTip.IsOpen = true;
+                }
+                else
+                {
+                    pt_toolTip.IsOpen = false;
                 }
             }
             else

@@ -206,10 +206,10 @@ namespace Ralrero
         private void Expand_Panel()
         {
             //Kontrollera ifall panelen har nÃ¥gon panel_information 
-            if(pt_child_control.GetType() != typeof(Grid))
+            if(pt_child_control != null && pt_child_control.GetType() != typeof(Grid))
             {
-                // OldWith is 0 until the panel has been minimized once, and after a drag-collapse,
-                // so expanding in those cases gives a zero-width column.
+                // OldWith is 0 until the panel has been minimized once, so expanding before that
+                // gives a zero-width column.
                 MainColumn.Width = new GridLength(OldWith);
                 ((StackPanel)this.Parent).Width = OldWith + BORDERWIDTH;
                 VertikalColumn.Visibility = Visibility.Hidden;
@@ -357,9 +357,9 @@ namespace Ralrero
                     {
                         Minimize_Panel();
                         // Set after Minimize_Panel, which stored the width at the moment of
-                        // collapse. Clearing it here means a later expand from a drag-collapse
-                        // restores a width of 0.
-                        OldWith = 0;
+                        // collapse. A later expand from a drag-collapse restores the minimum
+                        // width.
+                        OldWith = MINWIDTH;
                     }
                 }
             }
