@@ -194,12 +194,12 @@ namespace Ralrero
 
         public static RoutedUICommand Window_Pin_Window
         {
-            get { return _Window_CloseTab; }
+            get { return _Window_Pin_Window; }
         }
 
         public static void Window_Pin_Window_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            ProgramManager.This.RaiseCommandEvent("Work_Close", null, null);
+            ProgramManager.This.RaiseCommandEvent("General_AlwaysOnTop", null, null);
         }
 
         public static void Window_Pin_Window_CanExecute(object sender, CanExecuteRoutedEventArgs e)

@@ -709,6 +709,7 @@ namespace Ralrero {
                   counter++;
                 } else {
                   bgw_work_logger.Write_Error(e.Message);
+                  loop = true;
                 }
               }
               //------- end work --------

@@ -8,8 +8,8 @@ namespace Ralrero
         private readonly object _syncObject = new object();
         public Logger()
         {
-             // Log.txt is opened for appending once and stays open for the logger's lifetime; a
-             // missing program directory throws here.
+             // Log.txt is opened for appending and stays open, reopened only after a failed write;
+             // a missing program directory throws here.
              tw = TextWriter.Synchronized(File.AppendText(P_Path() + "Log.txt"));
         }
         public string P_Path() => ProgramManager.This.Program_Settings.Program_Directory + "\\";
@@ -23,6 +23,7 @@ namespace Ralrero
             {
                 SharedFunctions.ShowWarrningMessage("Work_Status-Read_From_Log_File", er.Message, false);
                 tw.Close();
+                tw = TextWriter.Synchronized(File.AppendText(P_Path() + "Log.txt"));
             }
         }
         public void Log(string logMessage, TextWriter w)

@@ -117,9 +117,11 @@ namespace Ralrero
                 }
                 else if(worklist.Count > 1)
                 {
+                    // The first tab is closed, so the job after it becomes active and moves to
+                    // position 0 once the closed one is removed.
                     activ_tab_index = 0;
                     activ_work_index = 0;
-                    pt_activ_work = worklist[activ_work_index];
+                    pt_activ_work = worklist[activ_work_index + 1];
                     Uppdate_ActivWork();
                 }
                 else

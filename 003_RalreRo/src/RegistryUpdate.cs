@@ -88,7 +88,7 @@ namespace Ralrero
                                 if (numArgs == 1 || numArgs == 2)
                                 {
                                     // Simple form - we have the name only
-                                    cmdLocName = attb.ConstructorArguments[0].ToString();
+                                    cmdLocName = attb.ConstructorArguments[0].Value as string;
                                     cmdGlobName = cmdLocName;
                                 }
                                 else if (numArgs >= 3)

@@ -186,7 +186,11 @@ namespace Ralrero
 
         public void Hyperlink_sp_RequestNavigate(object sender, RoutedEventArgs e)
         {
-            Process.Start(new ProcessStartInfo(((Hyperlink)sender).NavigateUri.ToString()));
+            Uri target = ((Hyperlink)sender).NavigateUri;
+            if (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps)
+            {
+                Process.Start(new ProcessStartInfo(target.ToString()));
+            }
             e.Handled = true;
         }
 
@@ -250,7 +254,7 @@ namespace Ralrero
                             {
                                 using (WebClient tempclient = new WebClient())
                                 {
-                                    tempclient.DownloadFile(C_URL_IMG_ROT + sp.img_filename, FilePath + sp.img_filename);
+                                    tempclient.DownloadFile(C_URL_IMG_ROT + sp.img_filename, FilePath + Path.GetFileName(sp.img_filename));
                                 }
                             }
                         }
@@ -275,7 +279,8 @@ namespace Ralrero
 
         private void bg_update_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            string[] stringsplit = ((string)e.Result).Split('|');
+            // A download that threw leaves no result; it is shown as an error.
+            string[] stringsplit = (e.Error == null ? (string)e.Result : SP_Commands.ERROR).Split('|');
 
             string Command = stringsplit[0];
 

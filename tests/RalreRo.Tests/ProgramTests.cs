@@ -1,12 +1,17 @@
 namespace RalreRo.Tests
 {
     using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Reflection;
+    using Microsoft.Win32;
     using Ralrero;
     using Xunit;
 
     /// <summary>
     /// The program's (003) rules that run without WPF: use counts, the update check's version
-    /// comparison and the script editor's command list.
+    /// comparison, the script editor's command list, the script run of one drawing and the
+    /// demand-loading entry.
     /// </summary>
     public class ProgramTests
     {
@@ -59,6 +64,83 @@ namespace RalreRo.Tests
             Assert.Equal("", commands.Get_Toltip("CIRCLE"));
             Assert.Equal("", commands.Get_Url("CIRCLE"));
             Assert.Equal("", commands.Get_Type("CIRCLE"));
+        }
+
+        [Fact]
+        public void Run_Script_FailingScript_OpensTheFileOnce()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ralrero-" + Guid.NewGuid()) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(dir);
+            // No "option" line, so the script run fails with an error other than retry-later.
+            File.WriteAllLines(dir + "script_options-s.dat", new[] { "[SCRIPT OPTIONS]" });
+            var acad = new OpenCountingAcad();
+            var api = new Autocad_interop { i_bgw_acad = acad };
+            var fields = new Dictionary<string, object> { { "bgw_lastfound", "2022" }, { "bgw_temp_dir", dir }, { "bgw_work_session_id", "s" }, { "bgw_work_logger", new Work_Logger(dir) } };
+            foreach (var field in fields)
+            {
+                typeof(Autocad_interop).GetField(field.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(api, field.Value);
+            }
+
+            object result = typeof(Autocad_interop).GetMethod("Run_Script", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(api, new object[] { dir + "a.dwg" });
+
+            Assert.Equal(1, acad.Opens);
+            Assert.NotEqual("Good", result);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void RegisterForDemandLoading_StoresCommandNamesWithoutQuotes()
+        {
+            const string acadKey = @"Software\Autodesk\AutoCAD";
+            // The profile of an installed AutoCAD is left untouched.
+            if (Registry.CurrentUser.OpenSubKey(acadKey) != null) { return; }
+            Registry.SetValue(@"HKEY_CURRENT_USER\" + acadKey, "CurVer", "R24.1");
+            Registry.SetValue(@"HKEY_CURRENT_USER\" + acadKey + @"\R24.1", "CurVer", "ACAD-5101");
+            Registry.CurrentUser.CreateSubKey(acadKey + @"\R24.1\ACAD-5101").Close();
+            try
+            {
+                Assert.True(RegistryUpdate.RegisterForDemandLoading(typeof(RalreRo_IO_2122.Ralrero_AutoCad_IO).Assembly, true, false, true));
+
+                using (RegistryKey commands = Registry.CurrentUser.OpenSubKey(acadKey + @"\R24.1\ACAD-5101\Applications\RalreRo_IO_2122\Commands"))
+                {
+                    Assert.Contains("Ralrero_EB", commands.GetValueNames());
+                    Assert.Equal("Ralrero_EB", commands.GetValue("Ralrero_EB"));
+                }
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(acadKey);
+            }
+        }
+
+        /// <summary>
+        /// An AutoCAD whose drawings open, are writable and take scripts; opening a drawing a
+        /// third time throws, so a run that keeps reopening the same drawing stops.
+        /// </summary>
+        private sealed class OpenCountingAcad : CaIAcad.IAcad
+        {
+            public int Opens;
+            public string Last_Error { get; set; } = "";
+            public string Last_Error_Message { get; set; } = "";
+            public bool AutoCAD_Visual { get; set; }
+            public bool IsAutocadReady() { return true; }
+            public bool Command(string main_command, string sub_command) { return true; }
+            public bool Open_Template_If_There_Is_No_Doc() { return true; }
+            public bool API_Open_file(string file_name)
+            {
+                if (++Opens > 2) { throw new InvalidOperationException("The drawing was opened again: " + file_name); }
+                return true;
+            }
+            public bool API_File_ReadOnly() { return true; }
+            public bool API_Script_Run(string file) { return true; }
+            public List<string> API_Get_Layouts() { return new List<string> { "Model" }; }
+            public bool API_Change_Layout(string layout_name) { return true; }
+            public bool API_Save_Close_file(bool save) { return true; }
+            public long Get_AutoCAD_HWND() { return 0; }
+            public void OpenFile(string file) { }
+            public bool CloseFile(string file, bool save) { return true; }
+            public string GetPoint(string message) { return ""; }
+            public string GetBlockName() { return ""; }
         }
     }
 }
