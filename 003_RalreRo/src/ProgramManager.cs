@@ -1504,15 +1504,17 @@ namespace Ralrero
             string workfile = myfile.Replace(".txt", "_work.txt");
             try
             {
-                StreamWriter sw = new StreamWriter(outfile, false, System.Text.Encoding.UTF8);
-                StreamWriter work = new StreamWriter(workfile, false, System.Text.Encoding.UTF8);
-                foreach (string item in fromfile.Command_List)
+                using (StreamWriter sw = new StreamWriter(outfile, false, System.Text.Encoding.UTF8))
+                using (StreamWriter work = new StreamWriter(workfile, false, System.Text.Encoding.UTF8))
                 {
-                    sw.WriteLine(item + "|" + fromfile.Get_Toltip(item) + "|" + fromfile.Get_Url(item) + "|" + fromfile.Get_Type(item));
-                    work.WriteLine("<Word>" + item + "</Word>");
+                    foreach (string item in fromfile.Command_List)
+                    {
+                        sw.WriteLine(item + "|" + fromfile.Get_Toltip(item) + "|" + fromfile.Get_Url(item) + "|" + fromfile.Get_Type(item));
+                        work.WriteLine("<Word>" + item + "</Word>");
+                    }
+                    sw.Close();
+                    work.Close();
                 }
-                sw.Close();
-                work.Close();
             }
             catch (Exception e)
             {
@@ -1545,15 +1547,17 @@ namespace Ralrero
             string workfile = myfile.Replace(".txt", "_work.txt");
             try
             {
-                StreamWriter sw = new StreamWriter(outfile, false, System.Text.Encoding.UTF8);
-                StreamWriter work = new StreamWriter(workfile, false, System.Text.Encoding.UTF8);
-                foreach (string item in fromfile.Command_List)
+                using (StreamWriter sw = new StreamWriter(outfile, false, System.Text.Encoding.UTF8))
+                using (StreamWriter work = new StreamWriter(workfile, false, System.Text.Encoding.UTF8))
                 {
-                    sw.WriteLine(item + "|" + fromfile.Get_Toltip(item) + "|" + fromfile.Get_Url(item) + "|" + fromfile.Get_Type(item));
-                    work.WriteLine("<Word>" + item + "</Word>");
+                    foreach (string item in fromfile.Command_List)
+                    {
+                        sw.WriteLine(item + "|" + fromfile.Get_Toltip(item) + "|" + fromfile.Get_Url(item) + "|" + fromfile.Get_Type(item));
+                        work.WriteLine("<Word>" + item + "</Word>");
+                    }
+                    sw.Close();
+                    work.Close();
                 }
-                sw.Close();
-                work.Close();
             }
             catch (Exception e)
             {

@@ -239,8 +239,8 @@ namespace Ralrero
 
         /// <summary>
         /// Each line is split on '='. A value that itself holds '=' keeps only the part before the
-        /// second '='. A line with no '=' or a repeated key throws, and the catch shows the message
-        /// and keeps the entries read so far.
+        /// second '='. A line with no '=', such as a blank line, is skipped. A repeated key throws,
+        /// and the catch shows the message and keeps the entries read so far.
         /// </summary>
         public void ReadSettingFromFile()
         {
@@ -252,7 +252,8 @@ namespace Ralrero
                     while ((line = sr.ReadLine()) != null)
                     {
                         string[] field = line.Split('=');
-                        Setting_Dictionary.Add(field[0], field[1]);
+                        if (field.Length > 1)
+                            Setting_Dictionary.Add(field[0], field[1]);
                     }
                 }
             }

@@ -72,9 +72,11 @@ namespace  Ralrero
             // OpenSubKey returns null when the subkey is absent, so this throws if the key was
             // never created for the user.
             string [] str_registry_window_user_values = registry_window_user.GetValueNames();
+            registry_window_user.Close();
 
             RegistryKey registry_window_computer = Registry.LocalMachine.OpenSubKey(key_name);
             string [] str_registry_window_computer_values = registry_window_computer.GetValueNames();
+            registry_window_computer.Close();
 
             // Check computer values and copy to dictionairy
             foreach (string value in str_registry_window_computer_values)

@@ -62,18 +62,18 @@ namespace Ralrero
 
         private void Read_From_Log_File()
         {
+            // The whole log is read each time, so the items from the last read are dropped first.
+            this.work_list.Clear();
             try
             {
                 // FileShare.ReadWrite lets the log be read while it is still open for appending.
-                // Reading again appends onto the existing lists, since they are never cleared.
                 using (var stream = new FileStream(ProgramManager.This.Program_Settings.Get_Setting("User_Directory_Temp") + @"\RalreRo\" + ProgramManager.This.Program_Settings.File_Work_Report_Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 using (var reader = new StreamReader(stream))
                 {
                     while (!reader.EndOfStream)
                     {
-                        // Only the text between the first and second '=' is kept, so a message
-                        // containing '=' is cut off there.
-                        string[] split_line = reader.ReadLine().Split('=');
+                        // Split at the first '=' only, so a message containing '=' is kept whole.
+                        string[] split_line = reader.ReadLine().Split(new char[] { '=' }, 2);
                         // Lines without '=' are skipped.
                         if (split_line.Length > 1)
                         {
