@@ -22,7 +22,6 @@ namespace Ralrero
             Control_CheckBox.Content = name; 
             Start_Value = SharedFunctions.StringToBool(value);
             Control_CheckBox.IsChecked = SharedFunctions.StringToBool(value);
-            Control_CheckBox.Unchecked += Control_CheckBox_Checked;
         }
 
         /// <summary>
