@@ -8,12 +8,12 @@ namespace SoltaRix
     {
         private string RalreRoTempDir;
 
-        public Ralrero_AutoCad_IO pt_Ralrero_EOF = null;
+        public Ralrero_AutoCad_IO pt_Ralrero_IO = null;
 
-        public Work_Logger(string temp_dir, Ralrero_AutoCad_IO pt_ralrero_eof)
+        public Work_Logger(string temp_dir, Ralrero_AutoCad_IO pt_ralrero_io)
         {
             RalreRoTempDir = temp_dir;
-            pt_Ralrero_EOF = pt_ralrero_eof;
+            pt_Ralrero_IO = pt_ralrero_io;
             Reset_Work_Logger();
         }
 
@@ -29,7 +29,7 @@ namespace SoltaRix
                 // Opening with append set to false truncates the report, so each new logger starts
                 // from an empty file; a failure is swallowed and later appends still try the same
                 // path.
-                StreamWriter log = new StreamWriter(RalreRoTempDir + pt_Ralrero_EOF.FILE_WORK_REPORT_LOG, false);
+                StreamWriter log = new StreamWriter(RalreRoTempDir + pt_Ralrero_IO.FILE_WORK_REPORT_LOG, false);
                 log.Close();
             }
             catch (Exception)
@@ -77,7 +77,7 @@ namespace SoltaRix
                 // The path is a plain concatenation, so the temp folder string must already end
                 // with a separator. Reopening per line keeps each entry on disk even if the host
                 // crashes.
-                StreamWriter log = File.AppendText(RalreRoTempDir + pt_Ralrero_EOF.FILE_WORK_REPORT_LOG);
+                StreamWriter log = File.AppendText(RalreRoTempDir + pt_Ralrero_IO.FILE_WORK_REPORT_LOG);
                 using (log)
                 log.WriteLine(line);
                 log.Close();
