@@ -120,11 +120,11 @@ namespace RalreRo_IO_2122
     /// </summary>
     class AcadBlock : ObservableCollection<AcadAttribute>
     {
-        private string block_íd, block_name, layout_name, old_layout_name;
+        private string block_id, block_name, layout_name, old_layout_name;
         private bool has_attribute_changes, has_layout_changes;
-        public AcadBlock(string newblock_íd, string newblock_name, string newlayout_name)
+        public AcadBlock(string newblock_id, string newblock_name, string newlayout_name)
         {
-            block_íd = newblock_íd;
+            block_id = newblock_id;
             block_name = newblock_name;
             layout_name = newlayout_name;
             // The layout name starts out equal to the old name, so a new block reports no layout
@@ -148,11 +148,11 @@ namespace RalreRo_IO_2122
         {
             set
             {
-                block_íd = value;
+                block_id = value;
             }
             get
             {
-                return block_íd;
+                return block_id;
             }
         }
 

@@ -10,14 +10,14 @@ namespace RalreRo_IO_2122
     public class Work_Logger
     {
         private string RalreRoTempDir;
-        public Ralrero_AutoCad_IO pt_Ralrero_EOF;
+        public Ralrero_AutoCad_IO pt_Ralrero_IO;
         public Work_Logger(
             string temp_dir,
-            Ralrero_AutoCad_IO pt_ralrero_eof
+            Ralrero_AutoCad_IO pt_ralrero_io
             )
         { // Set Default Value
             this.RalreRoTempDir = temp_dir;
-            this.pt_Ralrero_EOF = pt_ralrero_eof;
+            this.pt_Ralrero_IO = pt_ralrero_io;
             // Truncates the report log, so each new session starts with an empty log.
             Reset_Work_Logger();
         }
@@ -31,7 +31,7 @@ namespace RalreRo_IO_2122
         {
             try
             {
-                StreamWriter writer = new StreamWriter(RalreRoTempDir + pt_Ralrero_EOF.FILE_WORK_REPORT_LOG, false);
+                StreamWriter writer = new StreamWriter(RalreRoTempDir + pt_Ralrero_IO.FILE_WORK_REPORT_LOG, false);
                 writer.Close();
                 return true;
             }
@@ -80,7 +80,7 @@ namespace RalreRo_IO_2122
             try
             {
                 
-                StreamWriter writer = File.AppendText(RalreRoTempDir + pt_Ralrero_EOF.FILE_WORK_REPORT_LOG);
+                StreamWriter writer = File.AppendText(RalreRoTempDir + pt_Ralrero_IO.FILE_WORK_REPORT_LOG);
                 using (writer)
                 writer.WriteLine(line);
                 
