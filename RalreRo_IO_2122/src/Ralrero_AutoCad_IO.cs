@@ -62,8 +62,8 @@ namespace RalreRo_IO_2122
         Work_Logger work_logger;
         private AcadBlockDataCollection myAcadBlockDataCollection;
         /// <summary>
-        /// Option keys in the xref options file. The command looks them up by literal string, so
-        /// both keys must be in the file or the lookup throws.
+        /// Option keys in the xref options file. Both keys must be in the file or the lookup
+        /// throws.
         /// </summary>
         public class XREFDATA_SETTINGS
         {
@@ -180,14 +180,14 @@ namespace RalreRo_IO_2122
                                                 ed.WriteMessage(" 3 ");
                                                 // Name and path go on one line separated by a tab,
                                                 // in the form name, tab, path.
-                                                if (btr != null && Xref_Options_Dic["XREF_NAME"] == "True")
+                                                if (btr != null && Xref_Options_Dic[XREFDATA_SETTINGS.GET_XREF_NAME] == "True")
                                                 {
 
                                                     writer.Write(xrefNode.Name + seperator);
                                                     ed.WriteMessage(" 3.1 ");
                                                 }
                                                 ed.WriteMessage(" 4 ");
-                                                if (btr != null && Xref_Options_Dic["XREF_PATH"] == "True")
+                                                if (btr != null && Xref_Options_Dic[XREFDATA_SETTINGS.GET_XREF_PATH] == "True")
                                                 {
                                                     writer.Write(btr.PathName);
                                                     ed.WriteMessage(" 4.1 ");
@@ -441,11 +441,9 @@ namespace RalreRo_IO_2122
 
                         foreach (DBDictionaryEntry item in layoutsDictionary)
                         {
-                            ObjectId layoutId = item.Value;
-
                             // Layouts are opened for write here but not changed, so the
                             // transaction is disposed without a commit.
-                            Layout layout = tr.GetObject(layoutId
+                            Layout layout = tr.GetObject(item.Value
                                                         , OpenMode.ForWrite
                                                         ) as Layout;
                         }
@@ -513,8 +511,7 @@ namespace RalreRo_IO_2122
         private void Readfilelist(List<String> ListOfFiles)
         {
             StreamReader sr = new StreamReader(RALRERO_TEMP_DIR + FILE_WORK_FILE);
-            String line = "";
-            line = sr.ReadLine();
+            String line = sr.ReadLine();
             if (line == "[FILELIST]")
             {
                 if (sr.ReadLine() == "{")
@@ -604,9 +601,7 @@ namespace RalreRo_IO_2122
                                                                 , OpenMode.ForRead);
                                 foreach (DBDictionaryEntry item in layoutsDictionary)
                                 {
-                                    ObjectId layoutId = item.Value;
-
-                                    Layout layout = tr.GetObject(layoutId
+                                    Layout layout = tr.GetObject(item.Value
                                                                 , OpenMode.ForWrite
                                                                 ) as Layout;
                                     if (layout.LayoutName != "")
@@ -650,7 +645,7 @@ namespace RalreRo_IO_2122
                                                     AttributeCollection attCol = br.AttributeCollection;
                                                     foreach (AcadBlock myAcadBlock in myAcadFile)
                                                     {
-                                                        ed.WriteMessage(br.Name + " == " + myAcadBlock.Block_Name + " ||| " + br.Handle.Value.ToString() + " == " + myAcadBlock.Block_Id + "\n"); ;
+                                                        ed.WriteMessage(br.Name + " == " + myAcadBlock.Block_Name + " ||| " + br.Handle.Value.ToString() + " == " + myAcadBlock.Block_Id + "\n");
                                                         // Matching uses the layout name before renaming,
                                                         // because layouts are renamed only after their
                                                         // blocks have been processed below.
@@ -749,7 +744,7 @@ namespace RalreRo_IO_2122
             {
                 work_logger = new Work_Logger(this.RALRERO_TEMP_DIR, this);
                 last_work_session_id = work_session_id;
-                ShouldARalreroUpdate = true; ;  // IF TRUE THEN RUN RALRERO
+                ShouldARalreroUpdate = true;  // IF TRUE THEN RUN RALRERO
             }
             else
             {
@@ -864,23 +859,23 @@ namespace RalreRo_IO_2122
         {
             // Each enabled property adds one separated column in a fixed order: off, frozen,
             // locked, plottable, color index.
-            if (Layer_Options_Dic["PROP_ON"] == "True")
+            if (Layer_Options_Dic[LAYERDATA_SETTINGS.PROP_ON] == "True")
             {
                 writer.Write(separator + layer.IsOff.ToString());
             }
-            if (Layer_Options_Dic["PROP_FREEZE"] == "True")
+            if (Layer_Options_Dic[LAYERDATA_SETTINGS.PROP_FREEZE] == "True")
             {
                 writer.Write(separator + layer.IsFrozen.ToString());
             }
-            if (Layer_Options_Dic["PROP_LOCK"] == "True")
+            if (Layer_Options_Dic[LAYERDATA_SETTINGS.PROP_LOCK] == "True")
             {
                 writer.Write(separator + layer.IsLocked.ToString());
             }
-            if (Layer_Options_Dic["PROP_PLOT"] == "True")
+            if (Layer_Options_Dic[LAYERDATA_SETTINGS.PROP_PLOT] == "True")
             {
                 writer.Write(separator + layer.IsPlottable.ToString());
             }
-            if (Layer_Options_Dic["PROP_COLOR"] == "True")
+            if (Layer_Options_Dic[LAYERDATA_SETTINGS.PROP_COLOR] == "True")
             {
                 writer.Write(separator + layer.Color.ColorIndex.ToString());
             }
