@@ -14,7 +14,7 @@ namespace Acad2015
         protected string AUTOCAD_VERSION = "AutoCAD.Application.20";
         protected string DLL_TO_LOAD = "RalreRo_IO_1920.dll";
         #endregion
-        #region Bojects
+        #region Objects
         private AcadApplication objAcApp;
         private AcadDocument objAcDoc;
         private AcadDocuments objAcDocs;
@@ -95,7 +95,7 @@ namespace Acad2015
         public bool FindActivAutocad()
         {
             Boolean value = false;
-            if(GetActivAurocad(AUTOCAD_VERSION))
+            if(GetActivAutocad(AUTOCAD_VERSION))
             {
                 value = true;
             }
@@ -125,12 +125,12 @@ namespace Acad2015
         /// GetActiveObject throws when no instance is registered as running. That is caught and
         /// reported as false.
         /// </summary>
-        private bool GetActivAurocad(string appsting)
+        private bool GetActivAutocad(string appstring)
         {
             bool value = false;
             try
             {
-                object activeObject = System.Runtime.InteropServices.Marshal.GetActiveObject(appsting);
+                object activeObject = System.Runtime.InteropServices.Marshal.GetActiveObject(appstring);
 
                 if (activeObject != null)
                 {
@@ -157,13 +157,13 @@ namespace Acad2015
         /// Always starts a new instance from AUTOCAD_VERSION. On failure, both error fields are set
         /// and false is returned.
         /// </summary>
-        public bool StartAutocad(string appsting)
+        public bool StartAutocad(string appstring)
         {
             string value = null;
             try
             {
-                Type myTestType = Type.GetTypeFromProgID(AUTOCAD_VERSION);
-                objAcApp = (Autodesk.AutoCAD.Interop.AcadApplication)Activator.CreateInstance(myTestType, true);
+                Type autocadType = Type.GetTypeFromProgID(AUTOCAD_VERSION);
+                objAcApp = (Autodesk.AutoCAD.Interop.AcadApplication)Activator.CreateInstance(autocadType, true);
                 objAcApp.Visible = autoCAD_visual;
             }
             catch (System.Exception ex)
@@ -304,8 +304,7 @@ namespace Acad2015
         /// </summary>
         public bool Command(string main_command, string sub_command)
         {
-            bool value = false;
-            value = Open_Template_If_There_Is_No_Doc();
+            bool value = Open_Template_If_There_Is_No_Doc();
             if (value)
             {
                 switch (main_command)
@@ -664,7 +663,7 @@ namespace Acad2015
         /// </summary>
         public void Run_Load_Ralrero_Plugin()
         {
-            PLUGIN_DIR = PLUGIN_DIR.Replace("\\"[0].ToString(), "/");
+            PLUGIN_DIR = PLUGIN_DIR.Replace("\\", "/");
 
             objAcDoc = objAcApp.ActiveDocument;
 
@@ -868,8 +867,7 @@ namespace Acad2015
         /// </summary>
         public bool UndoChanges()
         {
-            bool value = true;
-            return value;
+            return true;
         }
 
         /// <summary>
@@ -882,7 +880,7 @@ namespace Acad2015
             bool exit_bool = false;
             int bool_counter = 0;
             object point;
-            double[] pointtocall;
+            double[] coordinates;
             string value_point = "";
 
             while (!exit_bool)
@@ -896,8 +894,8 @@ namespace Acad2015
                     // a point, and anything else gives an empty string.
                     if (point.GetType().ToString() == "System.Double[]")
                     {
-                        pointtocall = (double[])point;
-                        value_point = pointtocall[0].ToString().Replace(",", ".") + "," + pointtocall[1].ToString().Replace(",", ".") + "," +pointtocall[2].ToString().Replace(",", ".");
+                        coordinates = (double[])point;
+                        value_point = coordinates[0].ToString().Replace(",", ".") + "," + coordinates[1].ToString().Replace(",", ".") + "," +coordinates[2].ToString().Replace(",", ".");
                         return value_point;
                     }
                     else
@@ -944,7 +942,7 @@ namespace Acad2015
         {
             bool exit_bool = false;
             int bool_counter = 0;
-            object objDimBlock = null;
+            object objBlock = null;
             string value_blockname = "";
 
             while (!exit_bool)
@@ -953,12 +951,12 @@ namespace Acad2015
                 {
                     objAcDoc = objAcApp.ActiveDocument;
 
-                    objAcDoc.Utility.GetEntity(out objDimBlock, out var pickPoints, "Select a block");
+                    objAcDoc.Utility.GetEntity(out objBlock, out var pickPoints, "Select a block");
 
-                    if (objDimBlock != null)
+                    if (objBlock != null)
                     {
-                       var bookMarkDimBlock = (AcadBlockReference)objDimBlock;
-                       value_blockname = bookMarkDimBlock.Name;
+                       var blockReference = (AcadBlockReference)objBlock;
+                       value_blockname = blockReference.Name;
                     }
                     else
                     {
