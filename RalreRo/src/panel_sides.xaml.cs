@@ -23,29 +23,29 @@ namespace Ralrero
         string Panel_Name = "Rubrik";
 
         bool IsMoveBorder;          // Om musen var tryckt vid IsLeftPanel/colisting 
-        bool IsLeftPanel;           // Om tvÃ¥ panelen Ã¤r pÃ¥ lÃ¤nsa sidan av Midstack/colisting
-        double OldWith;             // Gamla storlekten pÃ¥ panelen
+        bool IsLeftPanel;           // Om två panelen är på länsa sidan av Midstack/colisting
+        double OldWith;             // Gamla storlekten på panelen
         const double MAXWIDTH      = 500;      // Max storlek panel
         const double MINWIDTH      = 150;      // Min storlek panel
-        const double BORDERWIDTH   =   6;      // Bredden pÃ¥ border i mellan de tvÃ¥ panlena/colisting
-        const double VERTIKALCOLUMN_BORDERWIDTH = 30; // Bredden pÃ¥ border vertikal panel
-        const double MIN_WIDTH_COLAPST = 36;    // Bredden pÃ¥ kolapst panel
+        const double BORDERWIDTH   =   6;      // Bredden på border i mellan de två panlena/colisting
+        const double VERTIKALCOLUMN_BORDERWIDTH = 30; // Bredden på border vertikal panel
+        const double MIN_WIDTH_COLAPST = 36;    // Bredden på kolapst panel
         const int DEFAULT_MIDDEL_INDEX = 2;     // Column index MiddelColumn
         #endregion private fiels
 
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="isleftpanel"> Om panelen Ã¤r i vÃ¤nster sida</param>
+        /// <param name="isleftpanel"> Om panelen är i vänster sida</param>
         /// <param name="child_control"> Innehell panelen</param>
         public Panel_Sides(bool isleftpanel , object child_control)
         {
             InitializeComponent();
 
-            // HÃ¤r dirigeras olika pannel informationen, den pannel_namn bestÃ¤mms vÃ¤ljigt sÃ¶ att hanterna vilken pannel information som kommer.
+            // Här dirigeras olika pannel informationen, den pannel_namn bestämms väljigt sö att hanterna vilken pannel information som kommer.
             if (child_control != null)
             {
-                // FÃ¶r Filelistan
+                // För Filelistan
                 if (child_control.GetType() == typeof(Panel_Child_FileList))
                 {
                     Uppdate_Panel_Name(((Panel_Child_FileList)child_control).Panel_Name);                             // Hantera rubrik namnen
@@ -57,28 +57,28 @@ namespace Ralrero
                     pt_panel_Child_FileList = ((Panel_Child_FileList)child_control);          // Sparar child panelen
 
                 }
-                // FÃ¶r rubrik blocket
+                // För rubrik blocket
                 if (child_control.GetType() == typeof(Panel_Child_AcadBlock))
                 {   
                     Uppdate_Panel_Name(((Panel_Child_AcadBlock)child_control).Panel_Name);             // Hantera rubrik namnen
                     Content_StackPanel.Children.Add(((Panel_Child_AcadBlock)child_control));   // Hanterar panelen  
                     pt_child_control = child_control;                                   // Child kontroller vilka panel informationen som finns i panelen
                 }
-                // FÃ¶r att kolla revision blocket
+                // För att kolla revision blocket
                 if (child_control.GetType() == typeof(Panel_Child_AcadBlockRev))
                 {
                     Uppdate_Panel_Name(((Panel_Child_AcadBlockRev)child_control).Panel_Name);             // Hantera rubrik namnen
                     Content_StackPanel.Children.Add(((Panel_Child_AcadBlockRev)child_control));   // Hanterar panelen  
                     pt_child_control = child_control;                                   // Child kontroller vilka panel informationen som finns i panelen
                 }
-                // FÃ¶r Batch Scriptet
+                // För Batch Scriptet
                 if (child_control.GetType() == typeof(Panel_Child_BatchScript))
                 {
                     Uppdate_Panel_Name(((Panel_Child_BatchScript)child_control).Panel_Name);             // Hantera rubrik namnen
                     Content_StackPanel.Children.Add(((Panel_Child_BatchScript)child_control));   // Hanterar panelen  
                     pt_child_control = child_control;                                   // Child kontroller vilka panel informationen som finns i panelen
                 }
-                // FÃ¶r Empty panelen
+                // För Empty panelen
                 if (child_control.GetType() == typeof(Grid))
                 {
                     Uppdate_Panel_Name("Empty");             // Hantera rubrik namnen
@@ -96,7 +96,7 @@ namespace Ralrero
             rotate1.Angle = 0;
             rotate2.Angle = 180;
 
-            // Stalla ifall den pannel ligger i vansterpannelen eller hÃ¶gerpanelen
+            // Stalla ifall den pannel ligger i vansterpannelen eller högerpanelen
             if (IsLeftPanel == true)
             {
                 // On the left panel the strip and drag edge go to the right of the content,
@@ -107,7 +107,7 @@ namespace Ralrero
                 // collapsed buttons point in opposite directions.
                 ImageSorceVertikal.RenderTransform = rotate2;
                 ImageSorce.RenderTransform = rotate1;
-                MainButton.SetValue(Grid.ColumnProperty, 2);       //Kolumn 2 Ã¤r kolumen/Button som ska flyttas
+                MainButton.SetValue(Grid.ColumnProperty, 2);       //Kolumn 2 är kolumen/Button som ska flyttas
                                                                  
                 
             }
@@ -120,31 +120,31 @@ namespace Ralrero
                 ImageSorce.RenderTransform = rotate2;
                 // On the right panel the open-state button moves to column 0 of the header grid,
                 // the edge that faces the middle area.
-                MainButton.SetValue(Grid.ColumnProperty, 0);       //Kolumn 0 Ã¤r kolumen/Button som ska flyttas
+                MainButton.SetValue(Grid.ColumnProperty, 0);       //Kolumn 0 är kolumen/Button som ska flyttas
             }
         } // close public Panel_Sides(bool isleftpanel, object child_control)
         #region Uppdate_PanelSize()
         /// <summary>
-        /// Hantera Storleken pÃ¥ panelen
+        /// Hantera Storleken på panelen
         /// </summary>
         public void Uppdate_PanelSize()
         {
-            // PrÃ¥nta inte 0 vilket inte funkar 
+            // Prånta inte 0 vilket inte funkar 
             if (MainColumn.ActualWidth > 0)
             {
-                // Ã¤ndra staerlen pÃ¥ Stackpanelen sÃ¥ att allt blir symetriskt
+                // ändra staerlen på Stackpanelen så att allt blir symetriskt
                 ((StackPanel)this.Parent).Width = MainGrid.ColumnDefinitions[DEFAULT_MIDDEL_INDEX].ActualWidth + BORDERWIDTH;
             }
             else
             {
-                // Kontrollera ifall Panelen Ã¤r kolapsat
+                // Kontrollera ifall Panelen är kolapsat
                 ((StackPanel)this.Parent).Width = MIN_WIDTH_COLAPST;
             }
         }// close public void Uppdate_PanelSize()
         #endregion Uppdate_PanelSize()
         #region Uppdate_Panel_Name(string name)
         /// <summary>
-        /// HÃ¤r hanteras rubriken i panelerna
+        /// Här hanteras rubriken i panelerna
         /// </summary>
         /// <param name="name">Namnet i panelen</param>
         public void Uppdate_Panel_Name(string name)
@@ -158,8 +158,8 @@ namespace Ralrero
         #endregion Uppdate_Panel_Name(string name)
         #region Reset_MoveBorder()
         /// <summary>
-        /// Sker nÃ¤r musen slÃ¤pps eller ur panelen eller ifrÃ¥n pannel scalerings lÃ¤get.
-        /// nollstÃ¤llde musen icon till normal och IsMoveBorder sÃ¤ttas false
+        /// Sker när musen släpps eller ur panelen eller ifrån pannel scalerings läget.
+        /// nollställde musen icon till normal och IsMoveBorder sättas false
         /// </summary>
         private void Reset_MoveBorder()
         {
@@ -186,7 +186,7 @@ namespace Ralrero
         #endregion Minimize_Panel()
         #region Resize_Panel(double x_cord)
         /// <summary>
-        /// Ã„ndra storleken pÃ¥ panlen yttre gridden och kolisting
+        /// Ändra storleken på panlen yttre gridden och kolisting
         /// </summary>
         /// <param name="x_cord"> Bredden som panelen ska ha</param>
         private void Resize_Panel(double x_cord)
@@ -205,7 +205,7 @@ namespace Ralrero
         /// </summary>
         private void Expand_Panel()
         {
-            //Kontrollera ifall panelen har nÃ¥gon panel_information 
+            //Kontrollera ifall panelen har någon panel_information 
             if(pt_child_control != null && pt_child_control.GetType() != typeof(Grid))
             {
                 // OldWith is 0 until the panel has been minimized once, so expanding before that
@@ -243,7 +243,7 @@ namespace Ralrero
         #endregion Button_Down(object sender, MouseButtonEventArgs e)
         #region Canvas_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         /// <summary>
-        /// SÃ¤tter pÃ¥ division till true och pÃ¥ bÃ¶rvar panel scaleringen
+        /// Sätter på division till true och på börvar panel scaleringen
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -256,7 +256,7 @@ namespace Ralrero
         #endregion Canvas_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         #region UserControl_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         /// <summary>
-        /// SlÃ¤pper musen i panelen och Ã¥teraktivar musen cursor samt slÃ¤cker av panel scaleringen
+        /// Släpper musen i panelen och återaktivar musen cursor samt släcker av panel scaleringen
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -268,7 +268,7 @@ namespace Ralrero
         #endregion UserControl_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         #region private void ButtonMinMax_Click(object sender, RoutedEventArgs e)
         /// <summary>
-        /// De tvÃ¥ diffrenta knapparna utdela samma sak, antingen minimeras eller maximeras panelen
+        /// De två diffrenta knapparna utdela samma sak, antingen minimeras eller maximeras panelen
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -286,7 +286,7 @@ namespace Ralrero
         #endregion private void ButtonMinMax_Click(object sender, RoutedEventArgs e)
         #region  UserControl_MouseLeav(object sender, MouseEventArgs e)
         /// <summary>
-        /// NÃ¤r musen lÃ¤mnas den givna panelen omrÃ¥deten for den givna panelen.
+        /// När musen lämnas den givna panelen områdeten for den givna panelen.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -297,8 +297,8 @@ namespace Ralrero
         #endregion  UserControl_MouseLeav(object sender, MouseEventArgs e)
         #region Border_MouseEnter(object sender, MouseEventArgs e)
         /// <summary>
-        /// HÃ¤r inom division omrÃ¥den ska musen ovÃ¥ndlas till vÃ¤nster pÃ¥ hÃ¶ger.
-        /// detta tillÃ¥ter panelen kan Ã¶ppnas upp.
+        /// Här inom division områden ska musen ovåndlas till vänster på höger.
+        /// detta tillåter panelen kan öppnas upp.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -311,7 +311,7 @@ namespace Ralrero
         #endregion  Border_MouseEnter(object sender, MouseEventArgs e)
         #region Border_MouseLeave(object sender, MouseEventArgs e)
         /// <summary>
-        /// NÃ¤r musen lÃ¤mnar devisionen omrÃ¥det Ã¤ndrar sig musen igen och slÃ¤cker av panelen scalering
+        /// När musen lämnar devisionen området ändrar sig musen igen och släcker av panelen scalering
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -327,7 +327,7 @@ namespace Ralrero
         #endregion  Border_MouseLeave(object sender, MouseEventArgs e)
         #region UserControl_MouseMove(object sender, MouseEventArgs e)
         /// <summary>
-        /// NÃ¤r musen rÃ¶rsig Ã¶ver panelen och party
+        /// När musen rörsig över panelen och party
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -345,14 +345,14 @@ namespace Ralrero
                     pt.X = pt.X * -1 + MainColumn.ActualWidth;
                 }
 
-                // Kontrollera Ã¤ndrinsesomrÃ¥de finns kvar, 
+                // Kontrollera ändrinsesområde finns kvar, 
                 if (pt.X > MINWIDTH && pt.X < MAXWIDTH && pt_midstack.ActualWidth > 100)
                 {
                     Resize_Panel(pt.X);
                 }
                 else
                 {
-                    // Utdel ifall den Ã¤r i kolapst storlek
+                    // Utdel ifall den är i kolapst storlek
                     if (pt.X < 50)
                     {
                         Minimize_Panel();
