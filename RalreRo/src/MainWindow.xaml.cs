@@ -274,8 +274,8 @@ namespace Ralrero
 
         /// <summary>
         /// Reports whether the user belongs to Administrators even when the process runs with a
-        /// filtered token. When the elevation type read from the token is 3, the linked token is
-        /// checked instead of the current one.
+        /// filtered token. When the elevation type read from the token is
+        /// TokenElevationTypeLimited, the linked token is checked instead of the current one.
         /// </summary>
         internal bool IsUserInAdminGroup()
         {
@@ -299,7 +299,7 @@ namespace Ralrero
                   throw new Win32Exception();
                 if (!NativeMethods.GetTokenInformation(TokenHandle, TOKEN_INFORMATION_CLASS.TokenElevationType, elevationTypeInfo, TokenInformationLength, out TokenInformationLength))
                   throw new Win32Exception();
-                if (Marshal.ReadInt32(elevationTypeInfo) == 3)
+                if (Marshal.ReadInt32(elevationTypeInfo) == (int)TOKEN_ELEVATION_TYPE.TokenElevationTypeLimited)
                 {
                   TokenInformationLength = IntPtr.Size;
                   linkedTokenInfo = Marshal.AllocHGlobal(TokenInformationLength);
@@ -364,14 +364,14 @@ namespace Ralrero
             {
               if (!NativeMethods.OpenProcessToken(Process.GetCurrentProcess().Handle, 8U, out TokenHandle))
                 throw new Win32Exception();
-              TokenInformationLength = Marshal.SizeOf(typeof (TOKEN_ELEVATION));
+              TokenInformationLength = Marshal.SizeOf(typeof(TOKEN_ELEVATION));
               TokenInformation = Marshal.AllocHGlobal(TokenInformationLength);
               if (TokenInformation == IntPtr.Zero)
                 throw new Win32Exception();
               if (!NativeMethods.GetTokenInformation(TokenHandle, TOKEN_INFORMATION_CLASS.TokenElevation, TokenInformation, TokenInformationLength, out TokenInformationLength))
                 throw new Win32Exception();
               // A nonzero TokenIsElevated means elevated.
-              isElevated = ((TOKEN_ELEVATION) Marshal.PtrToStructure(TokenInformation, typeof (TOKEN_ELEVATION))).TokenIsElevated != 0;
+              isElevated = ((TOKEN_ELEVATION) Marshal.PtrToStructure(TokenInformation, typeof(TOKEN_ELEVATION))).TokenIsElevated != 0;
             }
             finally
             {
@@ -417,7 +417,7 @@ namespace Ralrero
               if (!NativeMethods.GetTokenInformation(TokenHandle, TOKEN_INFORMATION_CLASS.TokenIntegrityLevel, TokenInformation, TokenInformationLength, out TokenInformationLength))
                 throw new Win32Exception();
               // The value is the first sub-authority of the label SID. GetLevel maps it to a name.
-              integrityLevel = Marshal.ReadInt32(NativeMethods.GetSidSubAuthority(((TOKEN_MANDATORY_LABEL) Marshal.PtrToStructure(TokenInformation, typeof (TOKEN_MANDATORY_LABEL))).Label.Sid, 0U));
+              integrityLevel = Marshal.ReadInt32(NativeMethods.GetSidSubAuthority(((TOKEN_MANDATORY_LABEL) Marshal.PtrToStructure(TokenInformation, typeof(TOKEN_MANDATORY_LABEL))).Label.Sid, 0U));
             }
             finally
             {
@@ -442,7 +442,7 @@ namespace Ralrero
         /// </summary>
         private static T FindVisualParent<T>(UIElement element) where T : UIElement
         {
-            for (UIElement reference = element; reference != null; reference = VisualTreeHelper.GetParent((DependencyObject) reference) as UIElement)
+            for (UIElement reference = element; reference != null; reference = VisualTreeHelper.GetParent(reference) as UIElement)
             {
                 switch (reference)
                 {
@@ -452,7 +452,7 @@ namespace Ralrero
                         continue;
                 }
             }
-            return default (T);
+            return default(T);
         }
 
         /// <summary>
@@ -475,11 +475,11 @@ namespace Ralrero
                         }
                     }
                     T visualChild = MainWindow.FindVisualChild<T>(child);
-                    if ((object) visualChild != null)
+                    if (visualChild != null)
                         return visualChild;
                 }
             }
-            return default (T);
+            return default(T);
         }
 
         private void Close_Ralrero()
@@ -498,7 +498,7 @@ namespace Ralrero
         private void DataGridCell_GotFocus(object sender, EventArgs e)
         {
             System.Windows.Controls.DataGridCell dataGridCell = sender as System.Windows.Controls.DataGridCell;
-            System.Windows.Controls.TextBox visualChild = MainWindow.FindVisualChild<System.Windows.Controls.TextBox>((DependencyObject) dataGridCell);
+            System.Windows.Controls.TextBox visualChild = MainWindow.FindVisualChild<System.Windows.Controls.TextBox>(dataGridCell);
             // Focus is moved to the cell only while left Shift is held.
             if (!Keyboard.IsKeyDown(Key.LeftShift))
                 return;
@@ -538,19 +538,19 @@ namespace Ralrero
                         {
                             if (AktionName == "Button_New_Work_AcadBlock")
                             {
-                                ProgramManager.This.RaiseCommandEvent("Work_New_AcadBlock", (object) null, (object) ProgramManager.This.pt_ListBoxFiles);
+                                ProgramManager.This.RaiseCommandEvent("Work_New_AcadBlock", null, ProgramManager.This.pt_ListBoxFiles);
                                 return;
                             }
                         }
                         else
                         {
-                            ProgramManager.This.RaiseCommandEvent("FileList_Remove", (object) null, (object) ProgramManager.This.pt_ListBoxFiles);
+                            ProgramManager.This.RaiseCommandEvent("FileList_Remove", null, ProgramManager.This.pt_ListBoxFiles);
                             return;
                         }
                     }
                     else
                     {
-                        ProgramManager.This.RaiseCommandEvent("FileList_Add", (object) SharedFunctions.OpenFiles_Dialog_DWG(), sender);
+                        ProgramManager.This.RaiseCommandEvent("FileList_Add", SharedFunctions.OpenFiles_Dialog_DWG(), sender);
                         return;
                     }
                 }
@@ -558,7 +558,7 @@ namespace Ralrero
             }
             if (!(senderType == "System.Windows.Controls.ListBox") || !((DragEventArgs) e).Data.GetDataPresent(DataFormats.FileDrop))
                 return;
-            ProgramManager.This.RaiseCommandEvent("FileList_Add", (object) (string[]) ((DragEventArgs) e).Data.GetData(DataFormats.FileDrop), sender);
+            ProgramManager.This.RaiseCommandEvent("FileList_Add", (string[]) ((DragEventArgs) e).Data.GetData(DataFormats.FileDrop), sender);
         }
 
         /// <summary>
@@ -568,7 +568,7 @@ namespace Ralrero
         private void HandleChildEvent(object sender, RoutedEventArgs e)
         {
             object originalSource = e.OriginalSource;
-            HandleProgramImputEvent(originalSource, (EventArgs) e);
+            HandleProgramImputEvent(originalSource, e);
             e.Handled = true;
         }
 
@@ -587,7 +587,7 @@ namespace Ralrero
                 {
                     if (AktionName == "Debug")
                     {
-                        ProgramManager.This.RaiseCommandEvent(MainWindow.ArraytoSting(0, '_', strArray), null, null);
+                        ProgramManager.This.RaiseCommandEvent(MainWindow.ArraytoString(0, '_', strArray), null, null);
                         return;
                     }
                     if (AktionName == "Tools")
@@ -605,7 +605,7 @@ namespace Ralrero
             }
             // "Work" and "General" fall through to here, so for them every segment after "ToolBar"
             // becomes the command name, as it does for "Debug".
-            ProgramManager.This.RaiseCommandEvent(MainWindow.ArraytoSting(0, '_', strArray), null, null);
+            ProgramManager.This.RaiseCommandEvent(MainWindow.ArraytoString(0, '_', strArray), null, null);
         }
 
         /// <summary>
@@ -613,9 +613,9 @@ namespace Ralrero
         /// separator, then drops the final separator. For example, ignore 0 with '_' on
         /// {"ToolBar","Work","New","AcadBlock"} gives "Work_New_AcadBlock".
         /// </summary>
-        public static string ArraytoSting(
+        public static string ArraytoString(
           int ignore_to_index,
-          char sperator,
+          char separator,
           string[] array)
         {
             string result = "";
@@ -625,7 +625,7 @@ namespace Ralrero
                 // The element at ignore_to_index itself is skipped too, not only the ones before
                 // it.
                 if (ignore_to_index < index)
-                    result = result + s + sperator.ToString();
+                    result = result + s + separator.ToString();
                 ++index;
             }
             result = result.Remove(result.Length - 1);
@@ -665,7 +665,7 @@ namespace Ralrero
         {
             // Sends the new tab index on every selection change. This includes changes bubbling up
             // from controls inside the tabs.
-            ProgramManager.This.RaiseCommandEvent("Project_UppdateTabIndex", (object) Main_TabControl.SelectedIndex, null);
+            ProgramManager.This.RaiseCommandEvent("Project_UppdateTabIndex", Main_TabControl.SelectedIndex, null);
         }
 
         /// <summary>
