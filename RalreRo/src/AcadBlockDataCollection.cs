@@ -137,7 +137,7 @@ namespace Ralrero
     /// </summary>
     class AcadBlock : ObservableCollection<AcadAttribute>
     {
-        private string block_íd;
+        private string block_id;
         private string block_name;
         private string layout_name;
         private string old_layout_name;
@@ -152,9 +152,9 @@ namespace Ralrero
 
 
 
-        public AcadBlock(string newblock_íd, string newblock_name, string newlayout_name) : base()
+        public AcadBlock(string newblock_id, string newblock_name, string newlayout_name) : base()
         {
-            block_íd = newblock_íd;
+            block_id = newblock_id;
             block_name = newblock_name;
             layout_name = newlayout_name;
             old_layout_name = newlayout_name;
@@ -168,7 +168,7 @@ namespace Ralrero
             set => block_name = value;
         }
 
-        public string Block_Id { get => block_íd; set => block_íd = value; }
+        public string Block_Id { get => block_id; set => block_id = value; }
         /// <summary>
         /// Compared against old_layout_name, which stays the layout given at construction until
         /// Old_Layout_Name is set.
