@@ -529,9 +529,9 @@ namespace Ralrero
                 }
                 else
                 {
-                    Thread.Sleep(1000);
+                    Thread.Sleep(ProgramSetting.C_WAIT_TIME_FILE_READ);
                     antal_retry = antal_retry + 1;
-                    if (antal_retry > 3)
+                    if (antal_retry > ProgramSetting.C_WAIT_COUNT_FILE)
                     {
                         // retry alt for mye, sett error cant read data file
                         retry = true;

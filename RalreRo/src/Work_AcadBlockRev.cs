@@ -444,10 +444,10 @@ namespace Ralrero
                     while (!l_stream.EndOfStream)
                     {
                         // FILE
-                        AcadFile File_FII;
+                        AcadFile acad_file;
                         // Block
-                        AcadBlock Block_FII;
-                        AcadAttribute Attribut_FII;
+                        AcadBlock acad_block;
+                        AcadAttribute acad_attribute;
 
                         l_l = l_stream.ReadLine();
 
@@ -460,8 +460,8 @@ namespace Ralrero
                             {
                                 l_l = l_stream.ReadLine();
 
-                                File_FII = new AcadFile(System.IO.Path.GetFileName(l_l), l_l);
-                                acad_BDC.Add(File_FII);
+                                acad_file = new AcadFile(System.IO.Path.GetFileName(l_l), l_l);
+                                acad_BDC.Add(acad_file);
                                 l_l = l_stream.ReadLine();
 
                                 // ---------------------------------------------------------------------
@@ -476,28 +476,27 @@ namespace Ralrero
                                             // The three lines after the opening brace are passed
                                             // to AcadBlock in file order; the order of the export
                                             // must match the constructor's parameters.
-                                            var linie = new AcadBlock(l_stream.ReadLine(), l_stream.ReadLine(), l_stream.ReadLine());
-                                            Block_FII = linie;
+                                            acad_block = new AcadBlock(l_stream.ReadLine(), l_stream.ReadLine(), l_stream.ReadLine());
 
-                                            File_FII.Add(Block_FII);
+                                            acad_file.Add(acad_block);
 
                                             if (l_stream.ReadLine() == "[POSITION]")
                                             {
                                                 if (l_stream.ReadLine() == "{")
                                                 {
-                                                    Block_FII.Point_X = l_stream.ReadLine();
-                                                    Block_FII.Point_Y = l_stream.ReadLine();
-                                                    Block_FII.Point_Z = l_stream.ReadLine();
+                                                    acad_block.Point_X = l_stream.ReadLine();
+                                                    acad_block.Point_Y = l_stream.ReadLine();
+                                                    acad_block.Point_Z = l_stream.ReadLine();
 
                                                     // Coordinates are parsed with invariant culture so a
                                                     // '.' decimal point works regardless of the user's
                                                     // locale; a non-numeric value throws here.
-                                                    double px = Convert.ToDouble(Block_FII.Point_X, NumberFormatInfo.InvariantInfo);
-                                                    double py = Convert.ToDouble(Block_FII.Point_Y, NumberFormatInfo.InvariantInfo);
-                                                    double pz = Convert.ToDouble(Block_FII.Point_Z, NumberFormatInfo.InvariantInfo);
+                                                    double px = Convert.ToDouble(acad_block.Point_X, NumberFormatInfo.InvariantInfo);
+                                                    double py = Convert.ToDouble(acad_block.Point_Y, NumberFormatInfo.InvariantInfo);
+                                                    double pz = Convert.ToDouble(acad_block.Point_Z, NumberFormatInfo.InvariantInfo);
 
-                                                    Block_FII.Ins_Point_D = new Point3D(px, py, pz);
-                                                    Block_FII.Ins_Point_S = Block_FII.Point_X + "," + Block_FII.Point_Y + "," + Block_FII.Point_Z;
+                                                    acad_block.Ins_Point_D = new Point3D(px, py, pz);
+                                                    acad_block.Ins_Point_S = acad_block.Point_X + "," + acad_block.Point_Y + "," + acad_block.Point_Z;
                                                 }
                                                 // Consumes the closing brace of the [POSITION]
                                                 // section.
@@ -514,10 +513,10 @@ namespace Ralrero
                                                     // the list early.
                                                     while (l_l != "}" && l_l != null)
                                                     {
-                                                        Attribut_FII = new AcadAttribute();
-                                                        Attribut_FII.Tag = l_l;
-                                                        Attribut_FII.Att_Value = l_stream.ReadLine();
-                                                        Block_FII.Add(Attribut_FII);
+                                                        acad_attribute = new AcadAttribute();
+                                                        acad_attribute.Tag = l_l;
+                                                        acad_attribute.Att_Value = l_stream.ReadLine();
+                                                        acad_block.Add(acad_attribute);
 
                                                         l_l = l_stream.ReadLine();
                                                     }
@@ -539,9 +538,9 @@ namespace Ralrero
                 }
                 else
                 {
-                    Thread.Sleep(1000);
+                    Thread.Sleep(ProgramSetting.C_WAIT_TIME_FILE_READ);
                     failcount++;
-                    if (failcount > 3)
+                    if (failcount > ProgramSetting.C_WAIT_COUNT_FILE)
                     {
                         x_ok = true;
                         massageerror = true;
