@@ -175,7 +175,7 @@ namespace Ralrero {
                 }
               }
               sucsess = true;
-              loop = true; ;
+              loop = true;
               break;
             case "2": //2=Run in The_Work_Sheet
               foreach (string layout in i_bgw_acad.API_Get_Layouts()) {
@@ -193,7 +193,7 @@ namespace Ralrero {
                 i_bgw_acad.API_Script_Run(line);
               }
               sucsess = true;
-              loop = true; ;
+              loop = true;
               break;
             case "4": //4=Run in the Sheet constains XXXX
               foreach (string layout in i_bgw_acad.API_Get_Layouts()) {

@@ -993,7 +993,7 @@ namespace Ralrero
                                                                         break;
                                                                     }
                                                                 case "RemaneOneFileDone":
-                                                                    ((Work_Rename)This.project.pt_activ_work).Rename_One_File_Done((string)b.Command_Data.ToString());
+                                                                    ((Work_Rename)This.project.pt_activ_work).Rename_One_File_Done(b.Command_Data.ToString());
                                                                     break;
 
                                                                 case "Done":
@@ -1305,7 +1305,7 @@ namespace Ralrero
             {
                 ((Work_AcadBlock)project.pt_work_to_run).ConvetGridDataToDataClassTabel();
                 ((Work_AcadBlock)project.pt_work_to_run).WriteChangesToFile();
-                this.user_activity.Add_Block(1, ((Work_AcadBlock)project.pt_work_to_run).Get_File_Count()); ;
+                this.user_activity.Add_Block(1, ((Work_AcadBlock)project.pt_work_to_run).Get_File_Count());
                 // As with the ready check, the part after the '-' is the dispatcher command raised
                 // when the background job ends. Block writes go through WorkComplet, so the grid's
                 // old values are reset to the new ones before completion.
@@ -1315,7 +1315,7 @@ namespace Ralrero
             {
                 ((Work_AcadBlockRev)project.pt_work_to_run).ConvetGridDataToDataClassTabel();
                 ((Work_AcadBlockRev)project.pt_work_to_run).WriteChangesToFile();
-                this.user_activity.Add_Block(1, ((Work_AcadBlockRev)project.pt_work_to_run).Get_File_Count()); ;
+                this.user_activity.Add_Block(1, ((Work_AcadBlockRev)project.pt_work_to_run).Get_File_Count());
                 // As in the AcadBlock branch, WorkComplet resets the grid's old values before
                 // completion.
                 AutoCad_API.SendComandsToBackgroundWorker("Block_Write-Work_Command_AcadBlockRev_WorkComplet");
@@ -1324,7 +1324,7 @@ namespace Ralrero
             {
                 This.RaiseMessageEvent("Overlay_NewMessage", "Runing scripts on file", "...");
                 ((Work_ScriptBatch)project.pt_work_to_run).Write_Files();
-                this.user_activity.Add_Script(1, ((Work_ScriptBatch)project.pt_work_to_run).Get_File_Count()); ;
+                this.user_activity.Add_Script(1, ((Work_ScriptBatch)project.pt_work_to_run).Get_File_Count());
                 AutoCad_API.SendComandsToBackgroundWorker("Script-Work_Event_WorkCompleted");
             }
         }

@@ -21,7 +21,6 @@ namespace Ralrero.PG {
             myborder.BorderBrush = System.Windows.Media.Brushes.Green;            
 
             DoubleAnimation animation = new DoubleAnimation();
-            new DoubleKeyFrameCollection();
             animation.From = 0;
             animation.To = 1;
             animation.Duration = new Duration(TimeSpan.FromSeconds(3));
