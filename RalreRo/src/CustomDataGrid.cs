@@ -55,7 +55,7 @@ namespace Ralrero
         {
 
             List<string[]> clipboardData = ClipboardHelper.ParseClipboardData();
-            Int32 lastItemIdx, firstItemIdx;
+            Int32 low_rowId, high_rowId;
             bool pastetoRow = true;
 
             int numSelcells = SelectedCells.Count;
@@ -133,31 +133,29 @@ namespace Ralrero
 
 
 
-                int low_rowid;
-                firstItemIdx = listRowIdxs[0];
+                int low_colId;
+                high_rowId = listRowIdxs[0];
 
 
 
 
-                lastItemIdx = listRowIdxs[0];
+                low_rowId = listRowIdxs[0];
                 foreach (int i in listRowIdxs)
                 {
 
-                    // After these loops, firstItemIdx holds the highest row index, lastItemIdx the
-                    // lowest, and low_rowid the lowest column display index.
-                    if (i > firstItemIdx)
+                    if (i > high_rowId)
                     {
-                        firstItemIdx = i;
+                        high_rowId = i;
                     }
 
-                    if (i < lastItemIdx)
+                    if (i < low_rowId)
                     {
-                        lastItemIdx = i;
+                        low_rowId = i;
                     }
 
 
                 }
-                low_rowid = listColIdxs[0];
+                low_colId = listColIdxs[0];
                 int high_colId = listColIdxs[0];
 
                 foreach (int si in listColIdxs)
@@ -168,9 +166,9 @@ namespace Ralrero
                         high_colId = si;
                     }
 
-                    if (si < low_rowid)
+                    if (si < low_colId)
                     {
-                        low_rowid = si;
+                        low_colId = si;
                     }
                 }
 
@@ -178,7 +176,7 @@ namespace Ralrero
 
                 int clip_Idx = 0;
 
-                for (int i = lastItemIdx; i <= firstItemIdx; i++)
+                for (int i = low_rowId; i <= high_rowId; i++)
                 {
                     // Starts again at the first clipboard row when there are more selected rows
                     // than copied ones.
@@ -188,7 +186,7 @@ namespace Ralrero
                     }
 
                     int rd_Idx = 0;
-                    for (int s = low_rowid; s <= high_colId; s++)
+                    for (int s = low_colId; s <= high_colId; s++)
                     {
 
 
@@ -224,7 +222,7 @@ namespace Ralrero
                             {
                                 // Goes through the Value setter, so the "File Name" and "Model"
                                 // rules apply and each cell raises its own change events.
-                                prop.Properties[indexOfItem].Value = (string)coldata;
+                                prop.Properties[indexOfItem].Value = coldata;
                             }
 
 
@@ -273,8 +271,8 @@ namespace Ralrero
 
                 int numSelcells = SelectedCells.Count;
 
-                int lastItemIdx;
-                int firstItemIdx;
+                int low_rowId;
+                int high_rowId;
 
                 List<int> listRowIdxs = new List<int>();
                 List<int> listColIdxs = new List<int>();
@@ -282,7 +280,7 @@ namespace Ralrero
                 // We need to make sure that all of the selected cells are in a continuous form. For example no selected rows?
                 int lastRowId = -1;
                 int lastColId = -1;
-                int firstRowId = -1;
+                int firstColId = -1;
 
                 foreach (DataGridCellInfo cell in this.SelectedCells)
                 {
@@ -303,10 +301,10 @@ namespace Ralrero
                         {
                             //we may need to get the min and max values
 
-                            if (colidx < lastColId && firstRowId == -1) { firstRowId = lastColId; }
+                            if (colidx < lastColId && firstColId == -1) { firstColId = lastColId; }
 
 
-                            if (firstRowId < colidx && firstRowId != -1)
+                            if (firstColId < colidx && firstColId != -1)
                             {
                                 rowsel = false;
                             }
@@ -340,26 +338,26 @@ namespace Ralrero
                    {
 
 
-                    firstItemIdx = listRowIdxs[0];
-                    lastItemIdx = listRowIdxs[0];
+                    high_rowId = listRowIdxs[0];
+                    low_rowId = listRowIdxs[0];
 
 
                     foreach (int i in listRowIdxs)
                     {
 
-                        if (i > firstItemIdx)
+                        if (i > high_rowId)
                         {
-                            firstItemIdx = i;
+                            high_rowId = i;
                         }
 
-                        if (i < lastItemIdx)
+                        if (i < low_rowId)
                         {
-                            lastItemIdx = i;
+                            low_rowId = i;
                         }
 
 
                     }
-                    int low_rowid = listColIdxs[0];
+                    int low_colId = listColIdxs[0];
                     int high_colId = listColIdxs[0];
 
                     foreach (int si in listColIdxs)
@@ -370,9 +368,9 @@ namespace Ralrero
                             high_colId = si;
                         }
 
-                        if (si < low_rowid)
+                        if (si < low_colId)
                         {
-                            low_rowid = si;
+                            low_colId = si;
                         }
                     }
 
@@ -383,13 +381,13 @@ namespace Ralrero
 
 
 
-                    for (int i = lastItemIdx; i <= firstItemIdx; i++)
+                    for (int i = low_rowId; i <= high_rowId; i++)
                     {
 
 
 
 
-                        for (int s = low_rowid; s <= high_colId; s++)
+                        for (int s = low_colId; s <= high_colId; s++)
                         {
 
 

@@ -36,8 +36,7 @@ namespace Ralrero
                 // The job that was active is kept so it can be made active again after the
                 // progress session.
                 pt_work_to_run = pt_activ_work; //Save so it can be activ again after Work_Progress sesion.
-                object check_WP = null;
-                check_WP = Check_If_WorkProgress_Exist();
+                object check_WP = Check_If_WorkProgress_Exist();
                 if (check_WP == null)
                 {
                     // The new job goes at the end of both the list and the tab control, so its
