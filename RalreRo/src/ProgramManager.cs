@@ -1135,8 +1135,7 @@ namespace Ralrero
                                                             if (m != null)
                                                             {
                                                                 m.ShowDialog();
-                                                                var v = m.Result;
-                                                                switch (v)
+                                                                switch (m.Result)
                                                                 {
                                                                     case "Skip":
                                                                         break;
@@ -1684,8 +1683,7 @@ namespace Ralrero
         }
         private void Script_Load_Resource(string version, Acad_Command t_pt_Acad_Command)
         {
-            System.Reflection.Assembly thisExe;
-            thisExe = System.Reflection.Assembly.GetExecutingAssembly();
+            System.Reflection.Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
             string[] t_str = thisExe.GetManifestResourceNames();
             string file = "";
             foreach (var item in t_str)
@@ -1738,7 +1736,7 @@ namespace Ralrero
         {
             // The half-second wait lets the UI thread show the overlay message before the list is
             // built. Because the method is async void, the caller does not wait for it.
-            await Task.Delay(500);
+            await Task.Delay(ProgramSetting.C_COMMAND_DELAY_TIME);
             ((Work_LayerData)project.pt_activ_work).List_LayerData();
             This.RaiseCommandEvent("Work_Event_WorkCompleted", null, null);
             This.RaiseMessageEvent("Overlay_NewMessage", "Work Complet", "");
@@ -1751,7 +1749,7 @@ namespace Ralrero
         }
         private async void Work_XrefData_ListData()
         {
-            await Task.Delay(500);
+            await Task.Delay(ProgramSetting.C_COMMAND_DELAY_TIME);
             ((Work_XrefData)project.pt_activ_work).List_XrefData();
             This.RaiseCommandEvent("Work_Event_WorkCompleted", null, null);
             This.RaiseMessageEvent("Overlay_NewMessage", "Work Complet", "");
@@ -1764,7 +1762,7 @@ namespace Ralrero
         }
         private async void Work_AcadBlock_ListBlock()
         {
-            await Task.Delay(500);
+            await Task.Delay(ProgramSetting.C_COMMAND_DELAY_TIME);
             // false leaves the overlay hinting "Select block". Both outcomes end the work.
             if (((Work_AcadBlock)project.pt_activ_work).ReadBlockFromFile() == false)
             {
@@ -1778,7 +1776,7 @@ namespace Ralrero
         }
         private async void Work_AcadBlock_GenerateGridMatrix()
         {
-            await Task.Delay(500);
+            await Task.Delay(ProgramSetting.C_COMMAND_DELAY_TIME);
             ((Work_AcadBlock)project.pt_activ_work).LinkDataToGrid();
             ((Work_AcadBlock)project.pt_activ_work).DataGrid_Ini_ShowHide();
             This.RaiseCommandEvent("Work_Event_WorkCompleted", null, null);
@@ -1792,7 +1790,7 @@ namespace Ralrero
         }
         private async void Work_AcadBlockRev_ListBlock()
         {
-            await Task.Delay(500);
+            await Task.Delay(ProgramSetting.C_COMMAND_DELAY_TIME);
             if (((Work_AcadBlockRev)project.pt_activ_work).ReadBlockFromFile() == false)
             {
                 This.RaiseCommandEvent("Work_Event_WorkCompleted", null, null);
@@ -1805,7 +1803,7 @@ namespace Ralrero
         }
         private async void Work_AcadBlockRev_GenerateGridMatrix()
         {
-            await Task.Delay(500);
+            await Task.Delay(ProgramSetting.C_COMMAND_DELAY_TIME);
             ((Work_AcadBlockRev)project.pt_activ_work).LinkDataToGrid();
             ((Work_AcadBlockRev)project.pt_activ_work).DataGrid_Ini_ShowHide();
             This.RaiseCommandEvent("Work_Event_WorkCompleted", null, null);
@@ -1817,8 +1815,7 @@ namespace Ralrero
         {
             // Each operation gets a new GUID. It is written to the registry and to the settings'
             // file paths, so files from different runs do not mix.
-            String t_work_session_guid = System.Guid.NewGuid().ToString();
-            this.work_session_id = t_work_session_guid;
+            this.work_session_id = System.Guid.NewGuid().ToString();
             this.pt_RegIO.Update_Work_Session_ID(this.work_session_id);
             this.Program_Settings.Update_File_Path(this.work_session_id);
         }

@@ -65,7 +65,7 @@ namespace  Ralrero
         {   
             // Turns the full key path into a path relative to its root hive, so the same subkey
             // can be opened under both CurrentUser and LocalMachine.
-            string key_name = @MyTexts.StrReg_cmLocation_Key.Remove(0, MyTexts.StrReg_cmLocation_Root.Length);
+            string key_name = MyTexts.StrReg_cmLocation_Key.Remove(0, MyTexts.StrReg_cmLocation_Root.Length);
 
             // -=- Window registry key user & computer specific -=-
             RegistryKey registry_window_user = Registry.CurrentUser.OpenSubKey(key_name);
@@ -163,11 +163,11 @@ namespace  Ralrero
         {   
             // Moves a value to a new name both in the registry and in the cache, deleting the old
             // value first.
-            string o = registry_data[old_key];
+            string value = registry_data[old_key];
             registry_data.Remove(old_key);
             Delete_Key(old_key);
-            Add(new_key, o);
-            registry_data.Add(new_key, o);
+            Add(new_key, value);
+            registry_data.Add(new_key, value);
 
         }
 

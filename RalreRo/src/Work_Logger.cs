@@ -79,7 +79,7 @@ namespace Ralrero
             {
                 // Opening with append false truncates the file, so disposing an empty writer
                 // leaves a zero-length log.
-                using (StreamWriter i = new StreamWriter(path_txt, false))
+                using (StreamWriter writer = new StreamWriter(path_txt, false))
                 {
                     // Skriv över filen med ingenting
                 }
