@@ -44,7 +44,7 @@ namespace Ralrero
 
             this.bg_update = new BackgroundWorker();
             this.bg_update.WorkerReportsProgress = true;
-            this.bg_update.ProgressChanged += new ProgressChangedEventHandler(this.backgroundWorkerAutocad_ProgressChanged);
+            this.bg_update.ProgressChanged += new ProgressChangedEventHandler(this.bg_update_ProgressChanged);
             this.bg_update.WorkerSupportsCancellation = true;
             this.bg_update.DoWork += bg_update_DoWork;
             this.bg_update.RunWorkerCompleted += bg_update_RunWorkerCompleted;
@@ -57,7 +57,7 @@ namespace Ralrero
 
             if (!bg_update.IsBusy)
             {
-                bg_update.RunWorkerAsync("ONLINE_VERSION|");
+                bg_update.RunWorkerAsync(SP_Commands.GET_ONLINE_VERSION + "|");
             }
         }
 
@@ -68,7 +68,7 @@ namespace Ralrero
                 if (!bg_update.IsBusy)
                 {
                     Delete_Local_Data();
-                    this.bg_update.RunWorkerAsync("ONLINE_DATA|" + local_file_path);
+                    this.bg_update.RunWorkerAsync(SP_Commands.GET_ONLINE_DATA + "|" + local_file_path);
                 }
             }
             else
@@ -224,7 +224,7 @@ namespace Ralrero
 
         #region Back
 
-        private void backgroundWorkerAutocad_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        private void bg_update_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
 
         }

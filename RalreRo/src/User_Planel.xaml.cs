@@ -172,10 +172,8 @@ namespace Ralrero
             if (IsMoveBorder)
             {
                 var position = Mouse.GetPosition(this);
-                var max_width = MAXWIDTH;
-                var min_width = MINWIDTH;
                 var x_cord = position.X;
-                if (x_cord > min_width && x_cord < max_width)
+                if (x_cord > MINWIDTH && x_cord < MAXWIDTH)
                     Expand_Panel(x_cord);
                 else if (x_cord < 50)
                 {
