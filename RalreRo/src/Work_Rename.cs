@@ -87,16 +87,16 @@ namespace Ralrero
         /// </summary>
         public void Create_Side_Panel()
         {
-            Panel_Sides panel_left = new Panel_Sides(false, pt_side_panel_child);
-            panel_left.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
-            this.pt_side_panel_right = panel_left;
+            Panel_Sides panel_right = new Panel_Sides(false, pt_side_panel_child);
+            panel_right.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
+            this.pt_side_panel_right = panel_right;
         }
         public void Create_FileListPanel()
         {
-            Panel_Sides panel_right = new Panel_Sides(true, pt_side_panel_file);
-            panel_right.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
-            this.pt_side_panel_left = panel_right;
-            this.pt_side_panel_left_old = panel_right;
+            Panel_Sides panel_left = new Panel_Sides(true, pt_side_panel_file);
+            panel_left.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
+            this.pt_side_panel_left = panel_left;
+            this.pt_side_panel_left_old = panel_left;
         }
         /// <summary>
         /// Registers events to mainwindow.

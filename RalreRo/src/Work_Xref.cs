@@ -54,19 +54,19 @@ namespace Ralrero
         {
             // The false flag builds the right-hand panel around the child grid. The left panel
             // below passes true.
-            Panel_Sides XY = new Panel_Sides(false, this.pt_side_panel_child);
-            XY.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
+            Panel_Sides ps = new Panel_Sides(false, this.pt_side_panel_child);
+            ps.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
 
-            this.pt_side_panel_right = XY;
+            this.pt_side_panel_right = ps;
         }
 
         public void Create_FileListPanel()
         {
-            Panel_Sides XY = new Panel_Sides(true, this.pt_side_panel_file);
-            XY.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
+            Panel_Sides ps = new Panel_Sides(true, this.pt_side_panel_file);
+            ps.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
 
-            this.pt_side_panel_left = XY;
-            this.pt_side_panel_left_old = XY;
+            this.pt_side_panel_left = ps;
+            this.pt_side_panel_left_old = ps;
         }
 
         public bool WorkReady()
@@ -101,10 +101,10 @@ namespace Ralrero
         public System.Windows.Controls.Grid CreateContent()
         {
             System.Windows.Controls.Grid MyGrid = new System.Windows.Controls.Grid();
-            Panel_Main_Xref XY = new Panel_Main_Xref();
-            this.pt_main_panel = XY;
+            Panel_Main_Xref main_panel = new Panel_Main_Xref();
+            this.pt_main_panel = main_panel;
 
-            MyGrid.Children.Add(XY);
+            MyGrid.Children.Add(main_panel);
 
             this.pt_file_list = pt_main_panel.Drawing_and_Xref_Listbox;
 
@@ -115,11 +115,11 @@ namespace Ralrero
         {
             foreach (var item in file_list)
             {
-                Item_Drawing XY = new Item_Drawing();
+                Item_Drawing item_drawing = new Item_Drawing();
                 // The list shows only the file name. The full path is kept alongside it for later
                 // use.
-                XY.Add_Info(System.IO.Path.GetFileName(item), item);
-                pt_file_list.Items.Add(XY);
+                item_drawing.Add_Info(System.IO.Path.GetFileName(item), item);
+                pt_file_list.Items.Add(item_drawing);
             }
         }
 
@@ -132,16 +132,16 @@ namespace Ralrero
         {
             foreach (var item in file_list)
             {
-                Item_Drawing XY = new Item_Drawing();
-                XY.Add_Info(System.IO.Path.GetFileName(item), item);
+                Item_Drawing item_drawing = new Item_Drawing();
+                item_drawing.Add_Info(System.IO.Path.GetFileName(item), item);
 
                 if (IsDrawing)
                 {
-                    pt_main_panel.Drawing_and_Xref_Listbox.Items.Add(XY);
+                    pt_main_panel.Drawing_and_Xref_Listbox.Items.Add(item_drawing);
                 }
                 else
                 {
-                    pt_main_panel.Xref_Listbox.Items.Add(XY);
+                    pt_main_panel.Xref_Listbox.Items.Add(item_drawing);
                 }
             }
         }

@@ -75,27 +75,27 @@ namespace Ralrero
         /// </summary>
         public void Create_Side_Panel()
         {
-            Panel_Sides panel_left = new Panel_Sides(false, pt_side_panel_child);
-            panel_left.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
-            this.pt_side_panel_right = panel_left;
+            Panel_Sides panel_right = new Panel_Sides(false, pt_side_panel_child);
+            panel_right.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
+            this.pt_side_panel_right = panel_right;
         }
         public void Create_FileListPanel(Panel_Sides p_ps)
         {
-            Panel_Sides panel_right = new Panel_Sides(true, pt_side_panel_file);
-            panel_right.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
+            Panel_Sides panel_left = new Panel_Sides(true, pt_side_panel_file);
+            panel_left.pt_midstack = ProgramManager.This.pt_MainMiddelGrid;
             // A panel passed in replaces the new file-list panel as the left panel, but the new
             // one is still kept in pt_side_panel_left_old.
             if (p_ps != null)
             {
                 this.pt_side_panel_left = p_ps;
-                this.pt_side_panel_left_old = panel_right;
+                this.pt_side_panel_left_old = panel_left;
             }
             else
             {
-                this.pt_side_panel_left = panel_right;
-                this.pt_side_panel_left_old = panel_right;
+                this.pt_side_panel_left = panel_left;
+                this.pt_side_panel_left_old = panel_left;
             }
-            panel_right.UpdateLayout();
+            panel_left.UpdateLayout();
         }
 
         public void Reg_Event_to_MainWindow()
